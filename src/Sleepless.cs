@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Sleepless : MonoBehaviour {
+	void Start () {
+		iPhoneSettings.screenCanDarken = false;
+	}
+}

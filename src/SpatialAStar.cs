@@ -1,0 +1,9 @@
+using UnityEngine;
+using FileSystem.Map;
+using Game.Map;
+
+public class SpatialAStar
+{
+	
+	
+}
