@@ -3,7 +3,7 @@ using UnityEngine;
 [AddComponentMenu ("Nitro/Audio Emitter")]
 public class NAudioEmitter : MonoBehaviour {
     public AudioClip[]  sounds              = null;
-    public NAudioController.SoundStreamType  soundType   = NAudioController.SoundStreamType.FEED_AUDIO;
+    public NAudioController.SoundStreamType  soundType   = NAudioController.SoundStreamType.Fx;
     [HideInInspector] public float      internalVolume  = 0.5f;
     [HideInInspector] public int        clipIndex       = -1;       
     [HideInInspector] public AudioSource internalSource = null;

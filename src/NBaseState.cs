@@ -3,6 +3,10 @@ using UnityEngine;
 [AddComponentMenu("Nitro/Base State")]
 public class NBaseState : MonoBehaviour
 {
+	public const int EXIT_NONE = 0;
+	public const int EXIT_COMPLETE = 2;
+	public const int EXIT_GENERIC = 5;
+	
 	protected NBaseScene stateMachine;
 	public string stateName;
 	public string nextState;

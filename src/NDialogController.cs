@@ -5,7 +5,7 @@ using Cyderia;
 
 public class NDialogController : MonoBehaviour 
 {
-	public static string TextAssetPath="current/text/";
+	public static string TextAssetPath="/text/";
 	private string[] currentDialogText;
 	private NDialog currentDialog;
 	private Hashtable cameras = new Hashtable();

@@ -258,6 +258,6 @@ public class WorldRankingState : NBaseState
 		stateMachine.PlayButtonClick(0);
 		
 		nextState = "StatisticsType";
-		AnimateOut();
+		AnimateOut(null);
 	}
 }

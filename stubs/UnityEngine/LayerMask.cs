@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine.LayerMask: a bit mask of layers, used as an int.
+namespace UnityEngine
+{
+	public struct LayerMask
+	{
+		public int value;
+
+		public static implicit operator int(LayerMask m) { return m.value; }
+		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
+	}
+}
