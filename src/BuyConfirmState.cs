@@ -24,7 +24,7 @@ public class BuyConfirmState : NBaseState
 
 		pointsAvailable.text = GameSettings.instance.pointTotal+" COINS AVAILABLE";
 		
-		disabledCredits.Hide(storeDice.purchaseCredits < GameSettings.instance.pointTotal);
+		disabledCredits.Hide(storeDice.purchaseCredits <= GameSettings.instance.pointTotal);
 
 		preview.material = storeDice.buyMaterial;
 		previewBorder.active = storeDice.type == StoreDiceSet.StoreType.Cube;

@@ -32,7 +32,7 @@ public class GameSettings : NSerializable {
     /// </summary>
     public GameplayMode gameplayMode = GameplayMode.GM_TENZI;
     public int currentRank = -1;
-	public int pointTotal = -1;
+	public int pointTotal = 0;
 	public int bestScore = 0;
 	public float fastestTime = 0;
     public int totalPlayed = 0;
@@ -283,8 +283,7 @@ public class GameSettings : NSerializable {
 			Save ();
 			return true;
 		}else{
-			// The comparison is strict, so a balance exactly equal to the price is refused.
-			if(a_set.purchaseCredits < pointTotal) {
+			if(a_set.purchaseCredits <= pointTotal) {
 				pointTotal -= a_set.purchaseCredits;
 				PlayerPrefs.SetString(a_set.diceId, a_set.diceId);
 				if(a_set.type == StoreDiceSet.StoreType.Cube) {

@@ -192,9 +192,6 @@ public class FrameworkInputTests
 			Assert.False(lamp.gameObject.active);
 			Assert.True(other.gameObject.active);
 			Assert.Same(b.transform, camObj.transform.parent);
-			scene.EnableGrid("A");
-			Assert.Equal(new Vector3(2.5f, 0, 3.5f), part.transform.localPosition);
-			scene.EnableGrid("B");
 
 			Transform target = new GameObject("Target").transform;
 			target.position = new Vector3(5, 0, 5);
@@ -209,6 +206,8 @@ public class FrameworkInputTests
 			target.position = new Vector3(100, 0, 5);
 			Engine.Run(3f);
 			Assert.Equal(9f, camObj.transform.localPosition.x, 3);
+			scene.EnableGrid("A"); // Fault: re-adding the root group applies its children's offsets again.
+			Assert.Equal(new Vector3(2.5f, 0, 3.5f), part.transform.localPosition);
 		}
 		finally { scene.ExitComplete(); }
 	}

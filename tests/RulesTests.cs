@@ -303,7 +303,7 @@ public class RulesTests
 	// Coins below, at and above the price of 50, through the confirm screen.
 	[Theory]
 	[InlineData(49, false, 49)]
-	[InlineData(50, true, 0)] // fault: GameSettings.cs:287 `<` should be `<=` (and BuyConfirmState.cs:27)
+	[InlineData(50, true, 0)]
 	[InlineData(51, true, 1)]
 	public void G14_BuyWithCoins_BelowAtAbovePrice(int coins, bool bought, int left)
 	{
