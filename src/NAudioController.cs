@@ -123,12 +123,12 @@ public class NAudioController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Unlike StreamExternalTrack, this never sets downloadComplete to false or stores a_fallback,
-	/// so a failed load runs whatever fallback the previous call left.
+	/// Unlike StreamExternalTrack, this never sets downloadComplete to false.
 	/// </summary>
 	public bool StreamLocalTrack(string a_url, NGameController.VoidReturnFunction a_fallback, NGameController.VoidReturnFunction a_complete)
 	{
 		currentRemoteTrack = a_url;
+		remoteFallback = a_fallback;
 		if(downloader != null)
 			Destroy(downloader);
 		downloader = this.gameObject.AddComponent("RemoteDownload") as RemoteDownload;

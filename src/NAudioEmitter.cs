@@ -67,9 +67,8 @@ public class NAudioEmitter : MonoBehaviour {
 
     void OnMuteAudio() {
         NDebug.Log("AUDIO MUTE MESSAGE RECIEVED");
-        // The mute stop reaches the controller only when this emitter has its own source and
-        // clipIndex has changed from its initial -1.
-        if(internalSource != null && clipIndex != -1) {
+        // The mute stop reaches the controller when this emitter has its own source or a channel.
+        if(internalSource != null || clipIndex != -1) {
             _ac.StopAudio(this);
         }
     }

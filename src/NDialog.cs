@@ -123,12 +123,11 @@ public class NDialog : MonoBehaviour
 	public void Update()
 	{
 		if (scene != null && scene.dialogControllers.Length > dialogCtrlIdx && touchPanel != null) {
-			// While text is still flowing, a tap only completes the text. The flags are cleared
-			// only when the tap moves on to the next line, so the same tap is still seen on the
-			// next frame.
+			// While text is still flowing, a tap only completes the text.
 			if ((touchPanel.SetFlags & NTouchPanel.FLAG_TAPPED) > 0) {
 				if (flowingText.IsRunning()) {
 					flowingText.EndFlow();
+					touchPanel.SetFlags = 0;
 				}
 				else {
 					scene.dialogControllers[dialogCtrlIdx].Next();

@@ -107,7 +107,7 @@ public class NGameController : MonoBehaviour {
 	
 	public bool GameLoopContains(NGameLoopObject a_loopObject)
 	{
-		return gameLoopMembers.Contains(a_loopObject);			
+		return gameLoopMembers.ContainsValue(new VoidReturnFunction(a_loopObject.OnGameLoopUpdate));			
 	}
 	
 	public void AddExpiredBundle(AssetBundle a_bundle)

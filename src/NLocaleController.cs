@@ -245,7 +245,8 @@ public class NLocaleController
 					if(a_fn != null)
 						a_fn(null);				
 		      	}
-		      
+		      	else
+		      	{
 			      AssetBundle request = www.assetBundle;
 			      // Names the bundle by its URL, the same key passed to FindExpiredBundle.
 			      request.name = a_assetURL;
@@ -260,6 +261,7 @@ public class NLocaleController
 				{
 					a_fn(request.mainAsset);
 				}			
+		      	}
       
 		    }
 		    catch (Exception error)

@@ -269,7 +269,7 @@ public class NSerialization{
 		switch(internalType)
 		{
 		// The layout is a marked type-name string followed by whatever that type's own Deserialize
-		// reads, matching the FullName written in Serialize.
+		// reads, matching the type name that NSerializable.Serialize writes.
 		case TypeMapEnum.CustomSerializableType:
 			//attempt to grab the string representing the type name
 			string cstr = Deserialize() as string;
@@ -624,6 +624,7 @@ public class NSerialization{
 		TypeMapEnum outputType = (TypeMapEnum)(typeMap.Contains(oType) ? (int)typeMap[oType] : 0);
 		
 		
+		if(a_object is NSerializable) outputType = TypeMapEnum.CustomSerializableType;
 		//is it a native array?
 		if(outputType == TypeMapEnum.ObjectType && oType.IsArray )
 			outputType = TypeMapEnum.NativeArrayType;
@@ -761,9 +762,6 @@ public class NSerialization{
 			
 		case TypeMapEnum.CustomSerializableType:
 			Debug.Log ("Serializing custom serializable with fullname: " + a_object.GetType().FullName);
-			// The full type name is what Type.GetType resolves on read; renaming or moving the
-			// class makes older files unreadable.
-			binaryWriter.Write(a_object.GetType().FullName);
 			(a_object as NSerializable).Serialize(this);
 			break;
 		

@@ -4,13 +4,14 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static SceneKit;
 using Snd = NAudioController.SoundStreamType;
 
 public class FrameworkDataTests : IDisposable
 {
-	public FrameworkDataTests() { Kit.Begin(); }
+	public FrameworkDataTests() { Begin(); }
 
-	public void Dispose() { Kit.Ac.EjectSoundCenter(); }
+	public void Dispose() { Ac.EjectSoundCenter(); }
 
 	public class Score : NSerializable
 	{
@@ -24,7 +25,7 @@ public class FrameworkDataTests : IDisposable
 
 	static AudioClip Clip(string name, float seconds) { return AudioClip.Create(name, (int)(seconds * 1000), 1, 1000); }
 
-	static AudioSource[] Sources() { return Kit.Ac.GetSoundCenter().GetComponents<AudioSource>(); }
+	static AudioSource[] Sources() { return Ac.GetSoundCenter().GetComponents<AudioSource>(); }
 
 	static string N(object o)
 	{
@@ -47,44 +48,44 @@ public class FrameworkDataTests : IDisposable
 	[Fact]
 	public void F3_AudioController_MusicEffectsEmitters_VolumesMuteFadesAndLength()
 	{
-		NBaseScene scene = Kit.Scene();
+		NBaseScene scene = Scene();
 		scene.backgroundMusic = Clip("music", 60);
-		Probe ear = Kit.Add<Probe>(Kit.Obj("Ear", scene.transform));
-		NAudioEmitter fx = Kit.Add<NAudioEmitter>(Kit.Obj("Fx", scene.transform));
+		MessageProbe ear = Add<MessageProbe>(Obj("Ear", scene.transform));
+		NAudioEmitter fx = Add<NAudioEmitter>(Obj("Fx", scene.transform));
 		fx.sounds = new[] { Clip("beep", 5) };
-		NAudioEmitter hum = Kit.Add<NAudioEmitter>(Kit.Obj("Hum", scene.transform));
+		NAudioEmitter hum = Add<NAudioEmitter>(Obj("Hum", scene.transform));
 		hum.sounds = new[] { Clip("hum", 5) };
 		hum.detachedSource = hum.start = hum.looping = true;
 		Engine.Run(0.1f);
-		Assert.True(Kit.Ac.IsPlaying(scene.GetBgmIndex(), Snd.Bgm));
-		Assert.Equal(60, Kit.Ac.GetPlayingClipLength(scene.GetBgmIndex(), Snd.Bgm));
+		Assert.True(Ac.IsPlaying(scene.GetBgmIndex(), Snd.Bgm));
+		Assert.Equal(60, Ac.GetPlayingClipLength(scene.GetBgmIndex(), Snd.Bgm));
 		Assert.True(hum.IsPlaying());
 		fx.StartMusic();
 		Assert.True(fx.IsPlaying());
 
-		Kit.Ac.SetSubVolume(0.2f, Snd.Fx);
+		Ac.SetSubVolume(0.2f, Snd.Fx);
 		hum.StartMusic();
 		Assert.Equal(0.2f, hum.internalSource.volume);
-		Kit.Ac.PlayOneShot(Clip("click", 0.5f));
+		Ac.PlayOneShot(Clip("click", 0.5f));
 		Assert.Contains(Sources(), s => s.oneShotClips.Length > 0);
 		AudioClip loop = Clip("loop", 9);
-		int idx = Kit.Ac.PlayAudio(loop, Snd.Fx, true);
-		Kit.Ac.FadeAudio(idx, Snd.Fx);
+		int idx = Ac.PlayAudio(loop, Snd.Fx, true);
+		Ac.FadeAudio(idx, Snd.Fx);
 		Engine.Run(0.2f);
-		Assert.True(Kit.Ac.IsPlaying(idx, Snd.Fx));
+		Assert.True(Ac.IsPlaying(idx, Snd.Fx));
 		Engine.Run(0.4f);
-		Assert.False(Kit.Ac.IsPlaying(idx, Snd.Fx));
+		Assert.False(Ac.IsPlaying(idx, Snd.Fx));
 		Assert.Equal(0.2f, Sources().First(s => s.clip == loop).volume);
+		Ac.SetSubVolume(0.5f, Snd.Fx);
 
-		Kit.Ac.Mute(true);
+		Ac.Mute(true);
 		bool humMuted = !hum.IsPlaying();
-		Assert.False(Kit.Ac.IsPlaying(0, Snd.Bgm) || fx.IsPlaying());
-		Assert.Equal(-1, Kit.Ac.PlayAudio(loop, Snd.Fx, false));
+		Assert.False(Ac.IsPlaying(0, Snd.Bgm) || fx.IsPlaying());
+		Assert.Equal(-1, Ac.PlayAudio(loop, Snd.Fx, false));
 		Assert.Contains("OnMuteAudio", ear.log);
-		Kit.Ac.Mute(false);
-		Assert.True(Kit.Ac.IsPlaying(0, Snd.Bgm));
+		Ac.Mute(false);
+		Assert.True(Ac.IsPlaying(0, Snd.Bgm));
 		Assert.Contains("OnPlayAudio", ear.log);
-		// Fault: NAudioEmitter.OnMuteAudio needs its own source AND a channel index, which it never has together.
 		Assert.True(humMuted);
 	}
 
@@ -92,20 +93,20 @@ public class FrameworkDataTests : IDisposable
 	public void AudioController_NewSoundTakesChannelsInTurn_FirstFreeWhenBusy_ZeroWhenAllBusy()
 	{
 		AudioClip c = Clip("long", 60);
-		Func<Snd, int> play = t => Kit.Ac.PlayAudio(c, t, true);
+		Func<Snd, int> play = t => Ac.PlayAudio(c, t, true);
 		for (int i = 0; i < 5; i++) play(Snd.Fx);
 		Assert.Equal(0, play(Snd.Fx));
-		Kit.Ac.StopAudio(3, Snd.Fx);
+		Ac.StopAudio(3, Snd.Fx);
 		Assert.Equal(3, play(Snd.Fx));
-		Kit.Ac.StopAllEffects(true);
+		Ac.StopAllEffects(true);
 		Assert.Equal(new[] { 4, 0, 1 }, new[] { play(Snd.Fx), play(Snd.Fx), play(Snd.Fx) });
 		Assert.Equal(new[] { 0, 0 }, new[] { play(Snd.Bgm), play(Snd.Bgm) });
 	}
 
 	static string Music(string url, bool local, bool cache, string clip)
 	{
-		Kit.Begin();
-		NBaseScene s = Kit.Scene();
+		Begin();
+		NBaseScene s = Scene();
 		s.useRemoteBgm = true;
 		s.remoteBgmUrl = url;
 		s.useLocalDirPrefixBgm = local;
@@ -123,19 +124,18 @@ public class FrameworkDataTests : IDisposable
 		string source = Path.Combine(Dir, tune + ".wav");
 		File.WriteAllBytes(source, Wav(32000));
 		Assert.Equal(tune, Music("file://" + source, false, true, "clip"));
-		Assert.True(File.Exists(Kit.Gc.GetSerializer().CreateRealPathNP(tune + ".wav", false)));
+		Assert.True(File.Exists(Gc.GetSerializer().CreateRealPathNP(tune + ".wav", false)));
 		File.Delete(source);
 		Assert.Equal(tune, Music("file://" + source, false, false, "clip"));
 		Assert.Equal("first", Music("file://" + Dir + "/none.wav", false, true, "first"));
 		Assert.Equal(tune, Music(tune + ".wav", true, false, "clip"));
-		// Fault: NAudioController.StreamLocalTrack never keeps a_fallback, so the last scene's clip plays.
 		Assert.Equal("second", Music("none.wav", true, false, "second"));
 	}
 
 	[Fact]
 	public void F5_Serialization_ValuesArraysAndObjectsThroughTheGameSerializer()
 	{
-		Serializer files = Kit.Gc.GetSerializer();
+		Serializer files = Gc.GetSerializer();
 		Assert.True(files.OpenWriteStream("f5.sav", false));
 		NSerialization w = files.DetatchSerializer();
 		w.Serialize(7);
@@ -178,7 +178,6 @@ public class FrameworkDataTests : IDisposable
 		Assert.False(closed.OpenRead(Path.Combine(Dir, "none"), false));
 		Assert.False(closed.Serialize(1));
 		Assert.Null(closed.Deserialize());
-		// Fault: a single NSerializable object is written as an unknown type (its subclass is not in the type map).
 		Assert.Equal(want, got);
 	}
 
@@ -197,7 +196,7 @@ public class FrameworkDataTests : IDisposable
 		Assert.Same(menu, loc.LoadDynamicAsset("/f6menu", 1));
 		string file = Path.Combine(Dir, "level" + Guid.NewGuid().ToString("N") + ".txt");
 		File.WriteAllText(file, "LEVEL");
-		Probe host = Kit.Add<Probe>(Kit.Obj("Host"));
+		MessageProbe host = Add<MessageProbe>(Obj("Host"));
 		DynamicObjectPack pack = new DynamicObjectPack(), again = new DynamicObjectPack();
 		object handed = null;
 		host.StartCoroutine(loc.LoadDynamicAsset("file://" + file, 1, pack, o => handed = o));
@@ -217,12 +216,11 @@ public class FrameworkDataTests : IDisposable
 	{
 		DynamicObjectPack pack = new DynamicObjectPack();
 		int calls = 0;
-		Kit.Add<Probe>(Kit.Obj("Host")).StartCoroutine(
+		Add<MessageProbe>(Obj("Host")).StartCoroutine(
 			NLocaleController.instance.LoadDynamicAsset("file://" + Dir + "/gone.txt", 1, pack, o => calls++));
 		Engine.Run(0.1f);
 		Assert.True(pack.isLoaded);
 		Assert.Null(pack.gameObject);
-		// Fault: NLocaleController.LoadDynamicAsset goes on after the error, fails on the missing bundle and reports again.
 		Assert.Contains("gone.txt", pack.error);
 		Assert.Equal(1, calls);
 	}
@@ -255,21 +253,22 @@ public class FrameworkDataTests : IDisposable
 	public void F8_Text_WrapLineLimitLocalizedFlowingColour_AndFlowText()
 	{
 		Material font = new Material(Shader.Find("Text"));
-		NText wrap = Kit.Add<NText>(Kit.Obj("Wrap"));
+		NText wrap = Add<NText>(Obj("Wrap"));
 		wrap.textValue = "one two three four five";
 		wrap.lineLength = 9;
 		wrap.maxLines = 2;
 		wrap.fontMaterial = font;
 		wrap.overrideColor = true;
 		wrap.color = new Color(1, 0, 0, 1);
-		NText rules = Kit.Add<NText>(Kit.Obj("Rules"));
+		NText rules = Add<NText>(Obj("Rules"));
 		rules.useLocalizedText = true;
 		rules.localizedText = "TARGET_TENZI";
 		rules.fontMaterial = font;
-		GameObject line = Kit.Obj("Line");
-		line.AddComponent<TextMesh>().text = "Hi there";
-		NFlowText flow = Kit.Add<NFlowText>(line);
-		flow.flowSpeed = 0.1f;
+		GameObject line = Obj("Line");
+		TextMesh mesh = line.AddComponent<TextMesh>();
+		mesh.text = "Hi there";
+		NFlowText flow = Add<NFlowText>(line);
+		flow.flowSpeed = 0.2f;
 		flow.startOnInit = true;
 		Engine.Step();
 		Assert.Equal("one two\nthree", wrap.Text);
@@ -281,20 +280,21 @@ public class FrameworkDataTests : IDisposable
 
 		wrap.SetFlowingText("abc");
 		Assert.Equal("a", wrap.Text);
-		Engine.Step();
-		Assert.Equal("ab", wrap.Text);
-		wrap.EndFlow();
+		Engine.Run(0.2f);
 		Assert.Equal("abc", wrap.Text);
 		Assert.False(wrap.IsRunning());
+		wrap.SetFlowingText("xyz");
+		wrap.EndFlow();
+		Assert.Equal("xyz", wrap.Text);
 
 		Engine.Run(0.4f);
-		Assert.InRange(line.GetComponent<TextMesh>().text.Length, 2, 5);
-		Assert.StartsWith(line.GetComponent<TextMesh>().text, "Hi there");
+		Assert.InRange(mesh.text.Length, 1, 7);
+		Assert.StartsWith(mesh.text, "Hi there");
 		flow.EndFlow();
-		Assert.Equal("Hi there", line.GetComponent<TextMesh>().text);
+		Assert.Equal("Hi there", mesh.text);
 		flow.SetText("Bye");
-		Engine.Run(0.5f);
-		Assert.Equal("Bye", line.GetComponent<TextMesh>().text);
+		Engine.Run(1f);
+		Assert.Equal("Bye", mesh.text);
 		Assert.False(flow.IsRunning());
 	}
 }

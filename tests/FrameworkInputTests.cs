@@ -222,9 +222,12 @@ public class FrameworkInputTests
 	[InlineData("bse...............bse.....bse", G.DoubleTapGesture)] // Fault: a slow second tap clears lastReleaseTime instead of starting a new window.
 	[InlineData("bmmme", G.SwipeGesture)]
 	[InlineData("bmmmmmmmmmmmmmmmme", G.NoGesture)]
-	public void InputController_GestureByTiming(string frames, G expected)
+	[InlineData("bsssssssse", G.TapGesture, 0.5f)] // Fault: tapTimeLimit is never read (0.2f literals).
+	public void InputController_GestureByTiming(string frames, G expected, float tapTimeLimit = 0.2f)
 	{
-		Assert.Equal(expected, Play(NewInput(), frames));
+		NInputController ic = NewInput();
+		ic.tapTimeLimit = tapTimeLimit;
+		Assert.Equal(expected, Play(ic, frames));
 	}
 
 	// A panel swipe is a release far enough from the press point and soon enough after the press.

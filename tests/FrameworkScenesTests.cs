@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static SceneKit;
 
 // Building blocks for the framework tests' scenes, as a scene author sets them up.
-static class Kit
+static class SceneKit
 {
 	public static NGameController Gc => NGameController.instance;
 	public static NAudioController Ac => Gc.GetAudioController();
@@ -60,7 +61,7 @@ static class Kit
 	}
 }
 
-public class Probe : MonoBehaviour
+public class MessageProbe : MonoBehaviour
 {
 	public List<string> log = new List<string>();
 	void Done() { log.Add("Done"); }
@@ -70,10 +71,10 @@ public class Probe : MonoBehaviour
 
 public class FrameworkScenesTests : IDisposable
 {
-	public FrameworkScenesTests() { Kit.Begin(); }
+	public FrameworkScenesTests() { Begin(); }
 
 	// A scene's camera holds the sound center; put it back at the root before the next level.
-	public void Dispose() { Kit.Ac.EjectSoundCenter(); }
+	public void Dispose() { Ac.EjectSoundCenter(); }
 
 	public class LeavingState : NBaseState
 	{
@@ -101,21 +102,21 @@ public class FrameworkScenesTests : IDisposable
 		string loaded = null;
 		Engine.RegisterLevel("Connection", () => loaded = "Connection");
 		Engine.RegisterLevel("Next", () => loaded = "Next");
-		NBaseScene scene = Kit.Scene();
+		NBaseScene scene = Scene();
 		scene.firstState = "Intro";
 		scene.nextScene = "Next";
 		scene.lifespan = 1f;
 		scene.useConnectingScene = connecting;
-		GameObject curtain = Kit.Obj("Curtain", scene.transform);
-		scene.enterTransition = Kit.Move(curtain, false, new Vector3(0, 10, 0), 0.5f);
-		scene.exitTransition = Kit.Move(curtain, true, new Vector3(0, 10, 0), 0.5f);
-		NBaseState intro = Kit.Add<NBaseState>(Kit.Obj("Intro", scene.transform));
+		GameObject curtain = Obj("Curtain", scene.transform);
+		scene.enterTransition = Move(curtain, false, new Vector3(0, 10, 0), 0.5f);
+		scene.exitTransition = Move(curtain, true, new Vector3(0, 10, 0), 0.5f);
+		NBaseState intro = Add<NBaseState>(Obj("Intro", scene.transform));
 		intro.stateName = "Intro";
 		intro.nextState = "Menu";
-		LeavingState menu = Kit.Add<LeavingState>(Kit.Obj("Menu", scene.transform));
+		LeavingState menu = Add<LeavingState>(Obj("Menu", scene.transform));
 		menu.stateName = "Menu";
-		menu.animateOut = new NSimpleAnimation[] { Kit.Move(Kit.Obj("Panel", menu.transform), true, Vector3.one, 0.3f) };
-		NBaseState child = Kit.Add<NBaseState>(Kit.Obj("Child", scene.transform));
+		menu.animateOut = new NSimpleAnimation[] { Move(Obj("Panel", menu.transform), true, Vector3.one, 0.3f) };
+		NBaseState child = Add<NBaseState>(Obj("Child", scene.transform));
 		child.stateName = "Child";
 		scene.states.AddRange(new[] { intro, menu, child });
 
@@ -140,7 +141,7 @@ public class FrameworkScenesTests : IDisposable
 
 		Engine.Run(1.3f);
 		Assert.Equal(level, loaded);
-		Assert.Equal("Next", Kit.Gc.GetSceneController().GetNextSceneName());
+		Assert.Equal("Next", Gc.GetSceneController().GetNextSceneName());
 		Assert.False(scene);
 	}
 
@@ -149,7 +150,7 @@ public class FrameworkScenesTests : IDisposable
 	{
 		Func<string, NGameController.LoopPriority, Ticker> make = (n, p) =>
 		{
-			Ticker t = Kit.Add<Ticker>(Kit.Obj(n));
+			Ticker t = Add<Ticker>(Obj(n));
 			t.loopPriority = p;
 			return t;
 		};
@@ -159,29 +160,28 @@ public class FrameworkScenesTests : IDisposable
 		Func<string> tick = () => { Ticker.log.Clear(); Engine.Step(); return string.Join(",", Ticker.log); };
 
 		Assert.Equal("Early,Normal,Late", tick());
-		Kit.Gc.isRunning = false;
+		Gc.isRunning = false;
 		Assert.Equal("Early", tick());
-		Kit.Gc.isRunning = true;
+		Gc.isRunning = true;
 		normal.Eject();
 		Assert.Equal("Early,Late", tick());
 		normal.Inject();
 		Assert.Equal("Early,Normal,Late", tick());
-		// Fault: NGameController.GameLoopContains looks the object up among string keys, so it is always false.
-		Assert.True(Kit.Gc.GameLoopContains(normal));
+		Assert.True(Gc.GameLoopContains(normal));
 	}
 
 	[Fact]
 	public void F7_SimpleAnimations_MoveChainResetAndStaticHelpers()
 	{
-		Probe probe = Kit.Add<Probe>(Kit.Obj("Probe"));
-		GameObject parent = Kit.Obj("Parent");
+		MessageProbe probe = Add<MessageProbe>(Obj("MessageProbe"));
+		GameObject parent = Obj("Parent");
 		parent.transform.position = new Vector3(100, 0, 0);
-		GameObject box = Kit.Obj("Box", parent.transform);
+		GameObject box = Obj("Box", parent.transform);
 		box.transform.localPosition = Vector3.zero;
-		NMoveAnimation to = Kit.Move(box, true, new Vector3(5, 0, 0), 0.5f, Space.Self);
+		NMoveAnimation to = Move(box, true, new Vector3(5, 0, 0), 0.5f, Space.Self);
 		to.onCompleteScript = probe;
 		to.onCompleteMethodName = "Done";
-		to.nextAnimation = Kit.Move(box, false, new Vector3(0, 8, 0), 0.5f, Space.Self);
+		to.nextAnimation = Move(box, false, new Vector3(0, 8, 0), 0.5f, Space.Self);
 		to.StartAnimation();
 		Engine.Run(0.3f);
 		Assert.InRange(box.transform.localPosition.x, 1f, 4f);
@@ -193,7 +193,7 @@ public class FrameworkScenesTests : IDisposable
 		to.Reset();
 		Near(new Vector3(100, 0, 0), box.transform.position);
 
-		GameObject sign = Kit.Obj("Sign");
+		GameObject sign = Obj("Sign");
 		sign.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
 		NSimpleAnimation.FadeTo(sign, 0.25f, 0.3f, probe.gameObject, "Done");
 		Engine.Run(0.5f);
@@ -221,28 +221,28 @@ public class FrameworkScenesTests : IDisposable
 	{
 		Resources.Register("LocalizedAssets/current/text/f9intro",
 			new TextAsset("hero/0/wide/0.3:Welcome to the dice hall, traveller\n/0//0:Bye"));
-		GameObject cam = Kit.Obj("Camera");
+		GameObject cam = Obj("Camera");
 		cam.transform.position = new Vector3(0, 0, -10);
-		NBaseScene scene = Kit.Scene(cam);
-		scene.dialogControllers = new[] { Kit.Add<NDialogController>(Kit.Obj("Dialogs", scene.transform)) };
-		GameObject wide = Kit.Obj("Wide", scene.transform);
+		NBaseScene scene = Scene(cam);
+		scene.dialogControllers = new[] { Add<NDialogController>(Obj("Dialogs", scene.transform)) };
+		GameObject wide = Obj("Wide", scene.transform);
 		wide.transform.position = new Vector3(20, 0, -10);
-		GameObject box = Kit.Obj("Dialog", scene.transform);
-		NDialog dialog = Kit.Add<NDialog>(box);
+		GameObject box = Obj("Dialog", scene.transform);
+		NDialog dialog = Add<NDialog>(box);
 		dialog.scriptName = "f9intro";
 		dialog.scriptStartLine = 1;
 		dialog.scriptEndLine = 2;
 		dialog.lineLength = 20;
 		dialog.startOnInit = true;
 		dialog.cameras.Add(new NDialog.DialogCamera { cameraName = "wide", camera = wide.transform });
-		GameObject speech = Kit.Obj("Speech", box.transform);
+		GameObject speech = Obj("Speech", box.transform);
 		speech.AddComponent<TextMesh>();
-		dialog.flowingText = Kit.Add<NFlowText>(speech);
-		dialog.avatarSet = Kit.Add<PackedSprite>(Kit.Obj("Avatar", box.transform));
+		dialog.flowingText = Add<NFlowText>(speech);
+		dialog.avatarSet = Add<PackedSprite>(Obj("Avatar", box.transform));
 		dialog.avatarSet.textureAnimations = new[] { new TextureAnim { name = "hero" } };
-		dialog.touchPanel = Kit.Add<NTouchPanel>(Kit.Obj("Touch", box.transform));
-		dialog.enterTransitions = new NSimpleAnimation[] { Kit.Move(box, false, new Vector3(0, -5, 0), 0.3f) };
-		dialog.exitTransitions = new NSimpleAnimation[] { Kit.Move(box, true, new Vector3(0, -5, 0), 0.3f) };
+		dialog.touchPanel = Add<NTouchPanel>(Obj("Touch", box.transform));
+		dialog.enterTransitions = new NSimpleAnimation[] { Move(box, false, new Vector3(0, -5, 0), 0.3f) };
+		dialog.exitTransitions = new NSimpleAnimation[] { Move(box, true, new Vector3(0, -5, 0), 0.3f) };
 		TextMesh text = speech.GetComponent<TextMesh>();
 		Action tap = () => { dialog.touchPanel.OnInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP }); Engine.Run(0.1f); };
 
@@ -253,7 +253,6 @@ public class FrameworkScenesTests : IDisposable
 		Assert.StartsWith("W", text.text);
 		Assert.NotEqual("Welcome to the dice\nhall, traveller", text.text);
 		tap();
-		// Fault: NDialog.Update keeps the tap's flag after completing the text, so the next frame moves on too.
 		Assert.Equal("Welcome to the dice\nhall, traveller", text.text);
 		tap();
 		Engine.Run(1f);
@@ -269,15 +268,15 @@ public class FrameworkScenesTests : IDisposable
 	[Fact]
 	public void F10_Flythrough_FliesTheCameraAlongThePathAndBack()
 	{
-		GameObject cam = Kit.Obj("Camera");
+		GameObject cam = Obj("Camera");
 		cam.transform.position = new Vector3(0, 0, -10);
-		NBaseScene scene = Kit.Scene(cam);
-		NFlythrough fly = Kit.Add<NFlythrough>(Kit.Obj("Flight", scene.transform));
+		NBaseScene scene = Scene(cam);
+		NFlythrough fly = Add<NFlythrough>(Obj("Flight", scene.transform));
 		fly.timeToComplete = 1.5f;
 		fly.startOnInit = true;
 		fly.groupContainer = fly.transform;
-		Kit.Obj("P1", fly.transform).transform.position = new Vector3(10, 0, -10);
-		Kit.Obj("P2", fly.transform).transform.position = new Vector3(10, 10, -10);
+		Obj("P1", fly.transform).transform.position = new Vector3(10, 0, -10);
+		Obj("P2", fly.transform).transform.position = new Vector3(10, 10, -10);
 		fly.LoadMarkers();
 
 		Engine.Step();
