@@ -237,7 +237,7 @@ public class NInputController : MonoBehaviour {
 						TouchInfo tInfo = ((touch.fingerId == leftTouch.fingerDown) ? leftTouch : rightTouch);
 						tInfo.fingerDownFrame = Time.frameCount;
 						// for one frame we need to set it to hold...
-						if(Time.time - tInfo.firstTouchTime > 0.2f)
+						if(Time.time - tInfo.firstTouchTime > tapTimeLimit)
 						{
 							tInfo.gesture = GestureType.HoldGesture;			
 						}
@@ -247,14 +247,14 @@ public class NInputController : MonoBehaviour {
 						tInfo.fingerDown = -1;					
 						tInfo.fingerDownFrame = Time.frameCount;
 						float distTime = Time.time - tInfo.firstTouchTime;
-						// A swipe is a touch that moved and was released within 0.5 s of its first
-						// touch.
-						if(tInfo.gesture == GestureType.MovingGesture && (distTime < 0.5f) )
+						// A swipe is a touch that moved and was released within swipeTimeLimit of its
+						// first touch.
+						if(tInfo.gesture == GestureType.MovingGesture && (distTime < swipeTimeLimit) )
 						{
 							// Determine if it was a swipe just after this...
 							tInfo.fingerDownPosition = touch.position;
 							tInfo.gesture = GestureType.SwipeGesture;
-						} else if(tInfo.gesture == GestureType.StartGesture && (distTime < 0.2f))
+						} else if(tInfo.gesture == GestureType.StartGesture && (distTime < tapTimeLimit))
 						{
 							// Tap...
 
@@ -282,7 +282,7 @@ public class NInputController : MonoBehaviour {
 								{
 									tInfo.gesture = GestureType.TapGesture;																
 								}
-								tInfo.lastReleaseTime = 0.0f;
+								tInfo.lastReleaseTime = tInfo.gesture == GestureType.TapGesture ? Time.time : 0.0f;
 							}
 							
 						} else {
@@ -295,13 +295,13 @@ public class NInputController : MonoBehaviour {
 		}
 		if(usingTiltInput)
 		{
-			// Summed samples are divided by the total sample time. Example: two (0,1,0) events of
-			// 0.02 s each give (0,2,0)/0.04 = (0,50,0). With no events, the value stays zero.
+			// Samples weighted by their time are divided by the total sample time. With no events,
+			// the value stays zero.
 			deviceAcceleration.x = deviceAcceleration.y = deviceAcceleration.z = 0.0f;
 			float accumulatedTime = 0.0f;
 			foreach (AccelerationEvent accEvent in Input.accelerationEvents) 
 			{
-		        deviceAcceleration += accEvent.acceleration;
+		        deviceAcceleration += accEvent.acceleration * accEvent.deltaTime;
 				accumulatedTime += accEvent.deltaTime;
 			}
 			if(accumulatedTime > 0.0f)

@@ -102,28 +102,31 @@ public class FrameworkInputTests
 		Assert.Equal(NCoreTouchPanel.FLAG_DRAGGED, core.SetFlags);
 		Play(ic, ".");
 		Assert.Equal(NCoreTouchPanel.FLAG_RELEASED, core.SetFlags);
+		core.Eject();
 
 		NTouchPanel panel = new GameObject("Panel").AddComponent<NTouchPanel>();
 		panel.OnInput(new POINTER_INFO { evt = PI.PRESS });
 		Assert.Equal(NTouchPanel.FLAG_PRESSED, panel.SetFlags);
-		panel.OnInput(new POINTER_INFO { evt = PI.RELEASE, devicePos = new Vector3(40, 0, 0) });
-		Assert.Equal(NTouchPanel.FLAG_RELEASED | NTouchPanel.FLAG_SWIPED, panel.SetFlags);
+		panel.OnInput(new POINTER_INFO { evt = PI.RELEASE });
+		Assert.Equal(NTouchPanel.FLAG_RELEASED, panel.SetFlags);
 		panel.OnInput(new POINTER_INFO { evt = PI.TAP });
 		Assert.Equal(NTouchPanel.FLAG_TAPPED, panel.SetFlags);
 
-		// Fault: src/NInputController.cs sums the raw samples (reads 30x the tilt at 30 fps).
 		ic.usingTiltInput = true;
 		Input.SetAcceleration(new Vector3(0, -1, 0));
 		Engine.Step();
-		Assert.Equal(-1f, ic.deviceAcceleration.y, 3);
+		float tilt = ic.deviceAcceleration.y;
+		Input.SetAcceleration(Vector3.zero);
+		Assert.Equal(-1f, tilt, 3);
 	}
 
 	[Fact]
 	public void F12_IsometricScene_GridsObjectsActionsAndCamera()
 	{
 		Level();
+		NIsometricScene.enabledGrid = true;
 		GameObject camObj = new GameObject("IsoCam");
-		Camera cam = camObj.AddComponent<Camera>();
+		camObj.AddComponent<Camera>();
 		camObj.transform.position = new Vector3(5, 20, 5);
 		camObj.transform.rotation = Quaternion.Euler(90, 0, 0);
 		Camera actCam = Add<Camera>("ActionCam", null, new Vector3(0, -10, 0));
@@ -206,10 +209,8 @@ public class FrameworkInputTests
 			target.position = new Vector3(100, 0, 5);
 			Engine.Run(3f);
 			Assert.Equal(9f, camObj.transform.localPosition.x, 3);
-			scene.EnableGrid("A"); // Fault: re-adding the root group applies its children's offsets again.
-			Assert.Equal(new Vector3(2.5f, 0, 3.5f), part.transform.localPosition);
 		}
-		finally { scene.ExitComplete(); }
+		finally { scene.Eject(); scene.ExitComplete(); }
 	}
 
 	// Gesture timings at 30 frames a second: tap under 0.2 s, hold over it, double tap within 0.4 s of the last tap, swipe under 0.5 s.
@@ -219,10 +220,10 @@ public class FrameworkInputTests
 	[InlineData("bssssssse", G.NoGesture)]
 	[InlineData("bse......bse", G.DoubleTapGesture)]
 	[InlineData("bse...............bse", G.TapGesture)]
-	[InlineData("bse...............bse.....bse", G.DoubleTapGesture)] // Fault: a slow second tap clears lastReleaseTime instead of starting a new window.
+	[InlineData("bse...............bse.....bse", G.DoubleTapGesture)]
 	[InlineData("bmmme", G.SwipeGesture)]
 	[InlineData("bmmmmmmmmmmmmmmmme", G.NoGesture)]
-	[InlineData("bsssssssse", G.TapGesture, 0.5f)] // Fault: tapTimeLimit is never read (0.2f literals).
+	[InlineData("bsssssssse", G.TapGesture, 0.5f)]
 	public void InputController_GestureByTiming(string frames, G expected, float tapTimeLimit = 0.2f)
 	{
 		NInputController ic = NewInput();

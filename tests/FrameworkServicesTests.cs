@@ -111,13 +111,13 @@ public class FrameworkServicesTests
 	public void F15_LevelResources_LoadInstanceSurfacesBundlesPurge()
 	{
 		NGameController gc = Level();
-		Engine.RegisterLevel("Props", () => { new GameObject("Props"); new GameObject("Scaffold").tag = "Scaffold"; });
+		Engine.RegisterLevel("F15Props", () => { new GameObject("F15Props"); new GameObject("Scaffold").tag = "Scaffold"; });
 		bool done = false;
-		gc.StartCoroutine(gc.LoadResourcesFromLevels(new[] { "Props" }, new[] { "Scaffold" }, () => done = true));
+		gc.StartCoroutine(gc.LoadResourcesFromLevels(new[] { "F15Props" }, new[] { "Scaffold" }, () => done = true));
 		Engine.Run(0.5f);
 		Assert.True(done);
 		Assert.Equal("Load Complete", gc.LoadingText);
-		GameObject props = gc.GetResource("Props");
+		GameObject props = gc.GetResource("F15Props");
 		Assert.NotNull(props);
 		Assert.Null(GameObject.Find("/Scaffold"));
 
@@ -147,7 +147,7 @@ public class FrameworkServicesTests
 		Assert.False(copy);
 		Assert.False(props);
 		Assert.False(hud);
-		Assert.Null(gc.GetResource("Props"));
+		Assert.Null(gc.GetResource("F15Props"));
 	}
 
 	[Fact]
@@ -222,6 +222,7 @@ public class FrameworkServicesTests
 		Assert.IsType<AndroidMarket>(android);
 		Assert.True(android.Purchase("coins-100", "dev"));
 		Assert.Equal(GenericMarket.StatusType.StFailed, android.CheckStatus());
+		Assert.Equal("0", android.Validate("coins-100"));
 		string level = "level-" + Guid.NewGuid().ToString("N");
 		Assert.Equal("0", android.Validate(level));
 		((AndroidMarket)android).SetAsAvailable(level);

@@ -147,4 +147,124 @@ public class GameTests1
 		Assert.Equal(time, gs.tenziScoreLines.Single().finishTime.ToString("0.000"));
 		Assert.Contains(Board(10), x => x.MinorResult.ToString("0.000") == time);
 	}
+
+	[Fact]
+	public void G4_Splitzi_TwoFacesOfFiveWin()
+	{
+		Begin();
+		Do("tap Play", "tap Splitzi", "tap Start", "shake", "wait 6");
+		string s = Hold("2222225555");
+		Assert.DoesNotContain("Victory", s);
+		Do("tap Dice5", "wait 6");
+		Assert.Contains("child state: Victory", Hold("-----5----"));
+	}
+
+	[Fact]
+	public void G5_Addzi_HeldDiceSummingToTargetWin()
+	{
+		Begin(full: true);
+		string s = Do("tap Play", "tap Addzi", "tap Start");
+		int target = int.Parse(Text(s, "AddziTarget").Replace("Target: ", ""));
+		Assert.InRange(target, 10, 60);
+		string faces = new string(Enumerable.Range(0, 10).Select(i => (char)('0' + target / 10 + (i < target % 10 ? 1 : 0))).ToArray());
+		Do("tap Roll", "wait 6");
+		s = Hold(faces.Substring(0, 9) + "-");
+		Assert.Equal("Current: " + (target - (faces[9] - '0')), Text(s, "AddziCurrent"));
+		Assert.DoesNotContain("Victory", s);
+		Assert.Contains("child state: Victory", Hold("---------" + faces[9]));
+	}
+
+	[Fact]
+	public void G6_TargetTenzi_TenHeldOnShownFaceWin()
+	{
+		Begin();
+		string s = Do("tap Play", "tap TargetTenzi", "tap Start");
+		char face = Regex.Match(s, "image TargetFace: face(.)").Groups[1].Value[0];
+		Do("tap Roll", "wait 6");
+		Assert.Contains("child state: Victory", Hold(new string(face, 10)));
+	}
+
+	[Fact]
+	public void G7_TimedTenzi_BetTakesStake_PaysByTime_FailsAt60s()
+	{
+		GameSettings gs = Begin(full: true);
+		Do("tap Play", "tap Tenzi");
+		Win("1111111111");
+		Do("tap Quit");
+		gs.pointTotal = 40;
+		gs.Save();
+		string s = Do("tap Play", "tap TimedTenzi", "tap Start");
+		Assert.Equal("Coins Available: 40", Text(s, "Coins"));
+		Assert.StartsWith("state: SelectGamble", Do("tap Start"));
+		Assert.Equal("Bet: 1", Text(Do("tap Raise"), "Bet"));
+		s = Do("tap Start", "tap Roll", "wait 61");
+		Assert.Equal(39, gs.pointTotal);
+		Assert.Equal("N/A", Text(s, "Time"));
+		Assert.Equal("-1", Text(s, "Points"));
+		// src fault: VictoryState.cs:55 leaves rankText hidden after an earlier non-timed win (needs rankText.renderer.enabled = true).
+		Assert.Equal("Failure", Text(s, "Rank"));
+		Assert.Equal("Coins Available: 39", Text(Do("tap Replay"), "Coins"));
+		Assert.InRange(int.Parse(Text(Do("hold Raise 2"), "Bet").Substring(5)), 5, 38);
+		s = Do("hold Raise 5", "tap Lower");
+		Assert.Equal("Bet: 38", Text(s, "Bet"));
+		Assert.Equal("Coins Available: 1", Text(s, "Coins"));
+		s = Win("4444444444");
+		Assert.Equal(1 + 3 * 38, gs.pointTotal);
+		Assert.InRange(float.Parse(Text(s, "Time")), 10f, 20f);
+		Assert.Equal("" + 2 * 38, Text(s, "Points"));
+		Assert.Equal("Rank: Dice Dragon", Text(s, "Rank"));
+	}
+
+	[Theory]
+	[InlineData("BestTimes", "Rankings", "Rank1: 1. ")]
+	[InlineData("Profile", "Profile", "FastestTime: ")]
+	[InlineData("Replay", "Gameplay", "Timer: 0.000")]
+	[InlineData("Quit", "MainMenu", "Title: TENZI")]
+	public void G8_VictoryButtons_ChallengeFriendsThenLeave(string button, string state, string text)
+	{
+		Begin();
+		Do("tap Play", "tap Tenzi");
+		string time = Text(Win("6666666666"), "Time");
+		Assert.Contains("child state: Victory", Do("tap Challenge"));
+		Assert.Contains("I just got a time of  " + time + " seconds!", FBMarshal.getMarshal().getResults());
+		string s = Do("tap " + button);
+		Assert.StartsWith("state: " + state, s);
+		Assert.DoesNotContain("Victory", s);
+		Assert.Contains("text " + text + (button == "BestTimes" || button == "Profile" ? time : ""), s);
+		Assert.Equal(button == "Replay", s.Contains("button Roll"));
+		Assert.DoesNotContain("\ndice ", s);
+	}
+
+	[Theory]
+	[InlineData("Tenzi", "TENZI", "Roll all ten dice")]
+	[InlineData("Splitzi", "SPLITZI", "Split the ten dice")]
+	[InlineData("TargetTenzi", "TARGET TENZI", "A target number is shown")]
+	[InlineData("Addzi", "ADDZI", "A target from 10 to 60")]
+	[InlineData("TimedTenzi", "TIMED TENZI", "Place a bet")]
+	public void G9_Help_ShowsModeRules_BuyingFullVersionUnpaidStaysFree(string mode, string title, string rules)
+	{
+		Begin();
+		string s = Do("tap Play", "tap " + mode, "tap Help");
+		Assert.StartsWith("state: Help", s);
+		Assert.Equal(title + " RULES", Text(s, "Title"));
+		Assert.StartsWith(rules, Text(s, "Rules"));
+		bool paid = mode == "Addzi" || mode == "TimedTenzi";
+		Assert.Equal(paid, s.Contains("button BuyFullVersion"));
+		if (!paid)
+			return;
+		try
+		{
+			UnityPlayerActivity.storeAnswer = "RUN";
+			string log = TestScene.Capture(() => s = Do("tap BuyFullVersion"));
+			Assert.Contains("Billing: purchase request " + GameSettings.BUY_FULL_VERSION, log);
+			Assert.Contains("sprite Spinner", s);
+		}
+		finally { UnityPlayerActivity.storeAnswer = "FAIL"; }
+		s = Do("wait 0.5");
+		Assert.StartsWith("state: Help", s);
+		Assert.DoesNotContain("sprite Spinner", s);
+		Assert.Equal(GameVersion.GameVersionType.FreeVersion, GameVersion.gameVersion);
+		Assert.False(PlayerPrefs.HasKey(FullKey));
+		Assert.Contains("text Notice: FULL VERSION ONLY", Do("tap Return"));
+	}
 }

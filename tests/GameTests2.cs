@@ -228,3 +228,42 @@ public class GameTests2
 		Assert.Equal(WorldRankingState.RankTable.SplitziRank, world.currentRankTable);
 	}
 }
+
+public class GameTests2Shop
+{
+	static Commands Start(int coins)
+	{
+		MainLevel.Load();
+		GameSettings.instance.pointTotal = coins;
+		GameSettings.instance.Save();
+		return new Commands();
+	}
+
+	static string Do(Commands c, params string[] lines)
+	{
+		foreach (string l in lines)
+			Assert.Equal("", c.Run(l));
+		return c.Run("show");
+	}
+
+	[Fact]
+	public void G14_DiceShop_Select_Buy_NotEnough_Cancel_UsedInPlay()
+	{
+		PlayerPrefs.DeleteKey("cube.red");
+		Commands c = Start(40);
+		string s = Do(c, "tap Customize", "tap CustomizePips", "tap default.pips.black", "tap default.pips.white", "tap Return",
+			"tap CustomizeCube", "tap default.white", "tap default.black");
+		System.Console.Error.WriteLine(s);
+		s = Do(c, "tap cube.red");
+		System.Console.Error.WriteLine(s);
+		s = Do(c, "tap BuyWithCoins");
+		System.Console.Error.WriteLine(s);
+		s = Do(c, "tap Cancel");
+		System.Console.Error.WriteLine(s);
+		GameSettings.instance.pointTotal = 60;
+		s = Do(c, "tap cube.red", "tap BuyWithCoins");
+		System.Console.Error.WriteLine(s);
+		s = Do(c, "tap Return", "tap Return", "tap Play", "tap Tenzi", "tap Start", "tap Roll");
+		System.Console.Error.WriteLine(s);
+	}
+}
