@@ -52,6 +52,7 @@ public class VictoryState : NBaseState
 				pointText.text = "0";
 			}
 			timeText.text = "N/A";
+			rankText.renderer.enabled = true;
 			rankText.text = "Failure";
 			loaded = true;
 			return;

@@ -201,7 +201,6 @@ public class GameTests1
 		Assert.Equal(39, gs.pointTotal);
 		Assert.Equal("N/A", Text(s, "Time"));
 		Assert.Equal("-1", Text(s, "Points"));
-		// src fault: VictoryState.cs:55 leaves rankText hidden after an earlier non-timed win (needs rankText.renderer.enabled = true).
 		Assert.Equal("Failure", Text(s, "Rank"));
 		Assert.Equal("Coins Available: 39", Text(Do("tap Replay"), "Coins"));
 		Assert.InRange(int.Parse(Text(Do("hold Raise 2"), "Bet").Substring(5)), 5, 38);

@@ -227,43 +227,113 @@ public class GameTests2
 		world.SendMessage("OnNextLeaderboard");
 		Assert.Equal(WorldRankingState.RankTable.SplitziRank, world.currentRankTable);
 	}
-}
-
-public class GameTests2Shop
-{
-	static Commands Start(int coins)
-	{
-		MainLevel.Load();
-		GameSettings.instance.pointTotal = coins;
-		GameSettings.instance.Save();
-		return new Commands();
-	}
-
-	static string Do(Commands c, params string[] lines)
-	{
-		foreach (string l in lines)
-			Assert.Equal("", c.Run(l));
-		return c.Run("show");
-	}
 
 	[Fact]
-	public void G14_DiceShop_Select_Buy_NotEnough_Cancel_UsedInPlay()
+	public void G14_DiceShop_Select_NotEnough_Cancel_Buy_UsedInPlay()
 	{
 		PlayerPrefs.DeleteKey("cube.red");
 		Commands c = Start(40);
+		// The loaded set outlives a level reload (tests only): choosing two others loads a fresh one.
 		string s = Do(c, "tap Customize", "tap CustomizePips", "tap default.pips.black", "tap default.pips.white", "tap Return",
 			"tap CustomizeCube", "tap default.white", "tap default.black");
-		System.Console.Error.WriteLine(s);
-		s = Do(c, "tap cube.red");
-		System.Console.Error.WriteLine(s);
-		s = Do(c, "tap BuyWithCoins");
-		System.Console.Error.WriteLine(s);
-		s = Do(c, "tap Cancel");
-		System.Console.Error.WriteLine(s);
-		GameSettings.instance.pointTotal = 60;
+		Assert.Contains("sprite Highlighter (on default.black)", s);
+		Assert.Contains("sprite BuyIcon (on cube.red)", s);
+		Assert.Equal("default.black", PlayerPrefs.GetString("currentCubeSet"));
 		s = Do(c, "tap cube.red", "tap BuyWithCoins");
-		System.Console.Error.WriteLine(s);
+		Assert.Contains("child state: BuyConfirm", s);
+		Assert.Contains("text Price: USE 50 COINS\ntext CoinsAvailable: 40 COINS AVAILABLE", s);
+		Assert.Contains("sprite NotEnoughCoins", s);
+		Assert.Equal(40, GameSettings.instance.pointTotal);
+		s = Do(c, "tap Cancel");
+		Assert.DoesNotContain("child state", s);
+		Assert.Contains("sprite Highlighter (on default.black)", s);
+		Assert.False(PlayerPrefs.HasKey("cube.red"));
+		GameSettings.instance.pointTotal = 60;
+		s = Do(c, "tap cube.red");
+		Assert.DoesNotContain("sprite NotEnoughCoins", s);
+		s = Do(c, "tap BuyWithCoins");
+		Assert.DoesNotContain("child state", s);
+		Assert.Contains("sprite Highlighter (on cube.red)", s);
+		Assert.DoesNotContain("BuyIcon", s);
+		Assert.Equal(10, PlayerPrefs.GetInt("pointTotal"));
+		Assert.Equal("cube.red", PlayerPrefs.GetString("currentCubeSet"));
 		s = Do(c, "tap Return", "tap Return", "tap Play", "tap Tenzi", "tap Start", "tap Roll");
-		System.Console.Error.WriteLine(s);
+		Assert.Equal(10, s.Split('\n').Count(l => l.StartsWith("dice ") && l.EndsWith("(cube.red + default.pips.white)")));
+	}
+
+	[Fact]
+	public void G15_CoinPacks_Unpaid_CoinsUnchanged()
+	{
+		com.unity3d.player.UnityPlayerActivity.storeAnswer = "FAIL";
+		Commands c = Start(7);
+		string log = TestScene.Capture(() => Assert.Equal("state: PreCustomize", State(Do(c, "tap Customize", "tap Buy50Credits", "tap Buy100Credits", "wait 1"))));
+		Assert.Contains("Billing: purchase request tenzi.50credits/", log);
+		Assert.Contains("Billing: purchase request tenzi.100credits/", log);
+		Assert.Equal(7, GameSettings.instance.pointTotal);
+		Assert.Equal(7, PlayerPrefs.GetInt("pointTotal"));
+		Assert.DoesNotContain("sprite Spinner", c.Run("show"));
+		Assert.Equal("state: MainMenu", State(Do(c, "tap Return")));
+	}
+
+	[Fact]
+	public void G16_InviteFriends_LogsInThenInvites()
+	{
+		Commands c = Start();
+		Facebook.Startup("FACEBOOK_APP_ID", null);
+		Assert.False(Facebook.IsLoggedIn());
+		string log = TestScene.Capture(() => Assert.Equal("state: MainMenu", State(Do(c, "tap InviteFriends"))));
+		int login = log.IndexOf("Monitor complete --> {\"userId\"");
+		Assert.True(login >= 0, log);
+		Assert.True(log.IndexOf("Monitor complete --> {\"request\"", login) > login, log);
+		Assert.True(Facebook.IsLoggedIn());
+		log = TestScene.Capture(() => Do(c, "tap InviteFriends"));
+		Assert.Contains("Monitor complete --> {\"request\"", log);
+		Assert.DoesNotContain("userId", log);
+		Assert.Equal("state: SelectMode", State(Do(c, "tap Play")));
+	}
+
+	[Fact]
+	public void G17_Sound_MenuAndIcon_MusicAndEffectsStopAndComeBack()
+	{
+		NAudioController.instance.Mute(false);
+		Commands c = Start();
+		c.settleSeconds = 0f;
+		string s = Do(c, "tap Sound", "tap InviteFriends");
+		Assert.Contains("sprite Sound: off", s);
+		Assert.DoesNotContain("sound:", s);
+		s = Do(c, "tap Sound", "tap InviteFriends");
+		Assert.Contains("sprite Sound: on", s);
+		Assert.Contains("sound: music (loop)", s);
+		Assert.Contains("sound: click", s);
+		s = Do(c, "tap AudioIcon", "tap InviteFriends");
+		Assert.Contains("sprite AudioIcon: off", s);
+		Assert.DoesNotContain("sound:", s);
+		s = Do(c, "tap AudioIcon", "tap InviteFriends");
+		Assert.Contains("sprite AudioIcon: on", s);
+		Assert.Contains("sound: music (loop)", s);
+		Assert.Contains("sound: click", s);
+	}
+
+	[Fact]
+	public void G18_Website_Opens()
+	{
+		Commands c = Start();
+		string log = TestScene.Capture(() => Assert.Equal("state: MainMenu", State(Do(c, "tap Website"))));
+		Assert.Contains("OpenURL: " + GameSettings.TENZI_URL, log);
+	}
+
+	[Fact]
+	public void G19_InviteScreen_ButtonsAndReturn()
+	{
+		Commands c = Start();
+		string s = Do(c, "tap FriendsScreen");
+		Assert.Equal("state: InviteFriends", State(s));
+		Assert.Contains("button FacebookInvite\nbutton OpenfeintInvite", s);
+		string log = TestScene.Capture(() => Do(c, "tap FacebookInvite", "tap OpenfeintInvite"));
+		Assert.Contains("*** FACEBOOK INVITE ****", log);
+		Assert.Contains("*** OPENFEINT INVITE ****", log);
+		s = Do(c, "tap Return");
+		Assert.Equal("state: MainMenu", State(s));
+		Assert.Contains("button Play", s);
 	}
 }
