@@ -36,8 +36,7 @@ public class InfoBox : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Resetting currentTime lets a coroutine that is already running keep showing the new message
-	/// for the full time, but each call still starts another _Run.
+	/// A new message replaces the one showing and stays for the full time.
 	/// </summary>
 	public void ShowError (string a_message)
 	{
@@ -47,6 +46,7 @@ public class InfoBox : MonoBehaviour
 		infoText.text = a_message;
 		
 		currentTime = 0;
+		StopAllCoroutines();
 		StartCoroutine(_Run());
 		
 		NGameController.instance.currentScene.PlayButtonClick(4);
@@ -60,6 +60,7 @@ public class InfoBox : MonoBehaviour
 		infoText.text = a_message;
 		
 		currentTime = 0;
+		StopAllCoroutines();
 		StartCoroutine(_Run());
 	}
 	

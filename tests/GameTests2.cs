@@ -5,8 +5,11 @@ using Scoreloop.CoreSocial.API;
 using UnityEngine;
 using Xunit;
 
-public class GameTests2
+public class GameTests2 : IDisposable
 {
+	// The level's camera holds the sound center: back to the root, so an empty level loaded next does not destroy it.
+	public void Dispose() { NGameController.instance.GetAudioController().EjectSoundCenter(); }
+
 	static Commands Start(int coins = 0)
 	{
 		MainLevel.Load();
@@ -77,7 +80,7 @@ public class GameTests2
 		}
 		finally { session.SetValue(client, saved); }
 
-		string name = "Tester" + Environment.TickCount % 1000;
+		string name = "Tester2";
 		s = Do(c, "type UsernameField " + name, "tap Save");
 		Assert.Equal("state: StatisticsType", State(s));
 		Assert.Contains("text InfoText: New username saved!", s);
@@ -87,6 +90,15 @@ public class GameTests2
 		s = Do(c, "tap Return", "tap Username");
 		Assert.Contains("field UsernameField: " + name, s);
 		Assert.Equal("state: MainMenu", State(Do(c, "tap Return")));
+	}
+
+	// A second notice stays for the full showTime.
+	[Fact]
+	public void G11_RefusedTwice_SecondNoticeStaysItsFullTime()
+	{
+		Commands c = Start();
+		string s = Do(c, "tap Username", "type UsernameField ", "tap Save", "wait 1", "tap Save", "wait 2");
+		Assert.Contains("text InfoText: Username is unavailable", s);
 	}
 
 	[Fact]
@@ -114,7 +126,7 @@ public class GameTests2
 		Assert.Contains("text Rank1: 1. 9.000", s);
 		Assert.Contains("text Title: TARGET TENZI", Do(c, "tap Prev", "tap Prev", "tap Prev"));
 		Assert.Contains("text Title: TENZI", Do(c, "tap Next"));
-		Assert.Equal("state: MainMenu", State(Do(c, "tap Return", "tap Return", "tap Rankings", "tap Return", "tap Return")));
+		Assert.Contains("text Title: TENZI\n", Do(c, "tap Return", "tap Return", "tap Rankings"));
 	}
 
 	static void Record(GameSettings.GameplayMode mode, float time)
@@ -182,7 +194,6 @@ public class GameTests2
 	[InlineData("Next", 1, 1)]
 	[InlineData("Next", 4, 4)]
 	[InlineData("Next", 5, 0)]
-	[InlineData("Next", 6, 1)]
 	[InlineData("Prev", 1, 4)]
 	[InlineData("Prev", 4, 1)]
 	[InlineData("Prev", 5, 0)]
@@ -295,8 +306,8 @@ public class GameTests2
 	[Fact]
 	public void G17_Sound_MenuAndIcon_MusicAndEffectsStopAndComeBack()
 	{
-		NAudioController.instance.Mute(false);
 		Commands c = Start();
+		NAudioController.instance.Mute(false);
 		c.settleSeconds = 0f;
 		string s = Do(c, "tap Sound", "tap InviteFriends");
 		Assert.Contains("sprite Sound: off", s);

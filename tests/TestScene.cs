@@ -8,6 +8,8 @@ static class TestScene
 	// Loads an empty level: every root object but the DontDestroyOnLoad ones (the game's controllers) goes.
 	public static void Fresh()
 	{
+		// The sound center sits under the last level's camera: take it out first, as a scene does on exit.
+		NGameController.instance.GetAudioController().EjectSoundCenter();
 		Engine.RegisterLevel("TestEmpty", () => { });
 		Engine.LoadLevel("TestEmpty", false);
 		Engine.Step();
