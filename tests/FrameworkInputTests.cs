@@ -19,18 +19,7 @@ public class FrameworkInputTests
 		public override void PerformAction(NISObject a_source, NISObject a_object) { from = a_source; to = a_object; }
 	}
 
-	// A level change as the framework makes one: sound centre out, game loop purged, level emptied.
-	static NGameController Level()
-	{
-		NGameController gc = NGameController.instance;
-		gc.GetAudioController().EjectSoundCenter();
-		gc.PurgeLevel();
-		TestScene.Fresh();
-		gc.isRunning = true;
-		Input.SetTouches(null);
-		Input.SetMouseButton(0, false);
-		return gc;
-	}
+	static NGameController Level() => TestScene.Fresh();
 
 	static NInputController NewInput()
 	{

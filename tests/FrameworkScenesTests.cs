@@ -13,10 +13,7 @@ static class SceneKit
 
 	public static void Begin()
 	{
-		Ac.EjectSoundCenter();
 		TestScene.Fresh();
-		Gc.PurgeLevel();
-		Gc.isRunning = true;
 		Ac.soundEnabled = true;
 		Ac.StopAllAudio(true);
 	}

@@ -15,15 +15,7 @@ public class FrameworkServicesTests
 		void Done() { calls++; }
 	}
 
-	static NGameController Level()
-	{
-		NGameController gc = NGameController.instance;
-		gc.GetAudioController().EjectSoundCenter();
-		gc.PurgeLevel();
-		TestScene.Fresh();
-		gc.isRunning = true;
-		return gc;
-	}
+	static NGameController Level() => TestScene.Fresh();
 
 	static string TempFile(string name, string text)
 	{

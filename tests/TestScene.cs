@@ -5,14 +5,20 @@ using UnityEngine;
 // Helpers shared by the tests: a clean level for a test's own scene, and captured log lines.
 static class TestScene
 {
-	// Loads an empty level: every root object but the DontDestroyOnLoad ones (the game's controllers) goes.
-	public static void Fresh()
+	// A level change as the framework makes one: sound center out, game loop purged, every root object but the
+	// DontDestroyOnLoad ones (the game's controllers) gone, the loop running and no input held.
+	public static NGameController Fresh()
 	{
-		// The sound center sits under the last level's camera: take it out first, as a scene does on exit.
-		NGameController.instance.GetAudioController().EjectSoundCenter();
+		NGameController gc = NGameController.instance;
+		gc.GetAudioController().EjectSoundCenter();
+		gc.PurgeLevel();
 		Engine.RegisterLevel("TestEmpty", () => { });
 		Engine.LoadLevel("TestEmpty", false);
 		Engine.Step();
+		gc.isRunning = true;
+		Input.SetTouches(null);
+		Input.SetMouseButton(0, false);
+		return gc;
 	}
 
 	// Runs the action with standard output captured, and returns what was printed.
