@@ -7,11 +7,9 @@ using Xunit;
 using static SceneKit;
 using Snd = NAudioController.SoundStreamType;
 
-public class FrameworkDataTests : IDisposable
+public class FrameworkDataTests
 {
 	public FrameworkDataTests() { Begin(); }
-
-	public void Dispose() { Ac.EjectSoundCenter(); }
 
 	public class Score : NSerializable
 	{

@@ -66,12 +66,9 @@ public class MessageProbe : MonoBehaviour
 	void OnPlayAudio() { log.Add("OnPlayAudio"); }
 }
 
-public class FrameworkScenesTests : IDisposable
+public class FrameworkScenesTests
 {
 	public FrameworkScenesTests() { Begin(); }
-
-	// A scene's camera holds the sound center; put it back at the root before the next level.
-	public void Dispose() { Ac.EjectSoundCenter(); }
 
 	public class LeavingState : NBaseState
 	{

@@ -18,7 +18,6 @@ public class GameTests1
 	static GameSettings Begin(bool full = false, int coins = 100)
 	{
 		Random.seed = 7;
-		MainLevel.Register();
 		if (full)
 			PlayerPrefs.SetString(FullKey, "enabled");
 		else
@@ -35,9 +34,7 @@ public class GameTests1
 
 	string Do(params string[] lines)
 	{
-		foreach (string l in lines)
-			Assert.Equal("", c.Run(l));
-		return c.Run("show");
+		return TestScene.Do(c, lines);
 	}
 
 	// Turns each free die to its face in faces (digit per die, '-' leaves it) as the game reads it, then taps it.

@@ -4,26 +4,16 @@ using System.Reflection;
 using Scoreloop.CoreSocial.API;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
-public class GameTests2 : IDisposable
+public class GameTests2
 {
-	// The level's camera holds the sound center: back to the root, so an empty level loaded next does not destroy it.
-	public void Dispose() { NGameController.instance.GetAudioController().EjectSoundCenter(); }
-
 	static Commands Start(int coins = 0)
 	{
 		MainLevel.Load();
 		GameSettings.instance.pointTotal = coins;
 		GameSettings.instance.Save();
 		return new Commands();
-	}
-
-	// Runs the commands (each must be accepted) and returns the screen.
-	static string Do(Commands c, params string[] lines)
-	{
-		foreach (string l in lines)
-			Assert.Equal("", c.Run(l));
-		return c.Run("show");
 	}
 
 	static string State(string screen) { return screen.Split('\n')[0]; }

@@ -21,6 +21,14 @@ static class TestScene
 		return gc;
 	}
 
+	// Runs the player's commands (each must be accepted) and returns the screen.
+	public static string Do(Commands c, params string[] lines)
+	{
+		foreach (string l in lines)
+			Xunit.Assert.Equal("", c.Run(l));
+		return c.Run("show");
+	}
+
 	// Runs the action with standard output captured, and returns what was printed.
 	public static string Capture(Action a_action)
 	{
