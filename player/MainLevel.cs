@@ -217,6 +217,16 @@ public static class MainLevel
 			diceSet.activeDice.Add(Add<Dice>(d));
 		}
 
+		// The tray the dice lie in, on the default layer: floor, four walls inside the dice camera's view, and a lid in
+		// place of gravity, which the physics stand-in lacks.
+		Transform tray = Child(diceSet.transform, "Tray", 0, 0).transform;
+		Box(tray, "Floor", new Vector3(0, -0.75f, 1), new Vector3(10, 0.5f, 10));
+		Box(tray, "Lid", new Vector3(0, 1.75f, 1), new Vector3(10, 0.5f, 10));
+		Box(tray, "Left", new Vector3(-4.75f, 0.5f, 1), new Vector3(0.5f, 3, 10));
+		Box(tray, "Right", new Vector3(4.75f, 0.5f, 1), new Vector3(0.5f, 3, 10));
+		Box(tray, "Top", new Vector3(0, 0.5f, 5.75f), new Vector3(10, 3, 0.5f));
+		Box(tray, "Bottom", new Vector3(0, 0.5f, -3.75f), new Vector3(10, 3, 0.5f));
+
 		DiceTarget target = Add<DiceTarget>(Child(t, "DiceTarget", 0, 0));
 		play.diceTarget = target;
 		target.materials = new Material[6];
@@ -446,6 +456,13 @@ public static class MainLevel
 		g.transform.parent = parent;
 		g.transform.localPosition = new Vector3(x, y, 0);
 		return g;
+	}
+
+	static void Box(Transform parent, string name, Vector3 position, Vector3 size)
+	{
+		GameObject g = Child(parent, name, 0, 0);
+		g.transform.localPosition = position;
+		g.AddComponent<BoxCollider>().size = size;
 	}
 
 	static TextMesh Text(Transform parent, string name, float x, float y, string text)

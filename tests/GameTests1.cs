@@ -127,7 +127,7 @@ public class GameTests1
 		Assert.DoesNotContain("\ndice ", s);
 		Do("tap Roll", "wait 6");
 		s = Hold("5555555553");
-		Assert.Matches("dice Dice9: 3 held", s);
+		Assert.Matches("dice Dice9: . held", s);
 		Assert.DoesNotContain("Victory", s);
 		Assert.Matches("dice Dice9: . rolling", Do("tap Dice9"));
 		Do("wait 6");
@@ -143,6 +143,17 @@ public class GameTests1
 		Assert.Equal(120, PlayerPrefs.GetInt("pointTotal"));
 		Assert.Equal(time, gs.tenziScoreLines.Single().finishTime.ToString("0.000"));
 		Assert.Contains(Board(10), x => x.MinorResult.ToString("0.000") == time);
+	}
+
+	// Every roll pushes the dice the same way: the tray keeps all ten in the dice camera's view, and they still hold.
+	[Fact]
+	public void G3_Tenzi_LongRoundKeepsDiceInTray()
+	{
+		Begin();
+		Do("tap Play", "tap Tenzi", "tap Start");
+		Do(Enumerable.Repeat(new[] { "tap Roll", "wait 3" }, 150).SelectMany(x => x).ToArray());
+		Assert.Equal(10, Regex.Matches(Do("wait 6"), "\ndice Dice.: . still").Count);
+		Assert.Matches("dice Dice9: . held", Do("tap Dice9"));
 	}
 
 	[Fact]

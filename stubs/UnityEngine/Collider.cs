@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Collider and BoxCollider: a box in its object's local space that rays can hit.
+// Stand-in for UnityEngine.Collider and BoxCollider: a box in its object's local space that rays and moving bodies can hit.
 namespace UnityEngine
 {
 	public class Collider : Component
@@ -13,6 +13,19 @@ namespace UnityEngine
 	{
 		public Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
+
+		// The world-space box around this collider's eight corners.
+		internal void Bounds(out Vector3 min, out Vector3 max)
+		{
+			min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+			max = -min;
+			for (int i = 0; i < 8; i++)
+			{
+				Vector3 p = transform.TransformPoint(center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1)));
+				min = Vector3.Min(min, p);
+				max = Vector3.Max(max, p);
+			}
+		}
 
 		internal override float Intersect(Ray ray)
 		{
