@@ -189,10 +189,8 @@ public class Facebook
                             if(a_permissions == null)
                                 a_permissions = string.Empty; // FIX for Android
                         
-                            // The Java return value is discarded. FBLogin returns true whenever
-                            // the thread attached, so Login starts monitoring even when the
-                            // marshal lookup failed.
-                            marshal.Call<bool>("login", new object[] { a_permissions });
+                            // Login starts monitoring only when the Java side accepts the request.
+                            return marshal.Call<bool>("login", new object[] { a_permissions });
                         }
                         else
                         {
@@ -203,7 +201,7 @@ public class Facebook
             }
         }
 
-        return true;
+        return false;
     }
 
     private static bool FBFeed(string a_caption, string a_desc, string a_picUrl, string a_name) {
@@ -254,7 +252,7 @@ public class Facebook
         using(AndroidJavaClass unityClass = new AndroidJavaClass ("com.unity3d.player.UnityPlayer"))
         using(AndroidJavaObject unityActivity = unityClass.GetStatic<AndroidJavaObject>("currentActivity"))
         {
-            AndroidJavaClass fbMarshal = new AndroidJavaClass ("com.brimetra.FBMarshal");
+            using(AndroidJavaClass fbMarshal = new AndroidJavaClass ("com.brimetra.FBMarshal"))
             using(AndroidJavaObject marshal = fbMarshal.CallStatic<AndroidJavaObject>("getMarshal"))
             {
                 return marshal.Call<bool>("isLoggedIn");
@@ -272,7 +270,7 @@ public class Facebook
         using(AndroidJavaClass unityClass = new AndroidJavaClass ("com.unity3d.player.UnityPlayer"))
         using(AndroidJavaObject unityActivity = unityClass.GetStatic<AndroidJavaObject>("currentActivity"))
         {
-            AndroidJavaClass fbMarshal = new AndroidJavaClass ("com.brimetra.FBMarshal");
+            using(AndroidJavaClass fbMarshal = new AndroidJavaClass ("com.brimetra.FBMarshal"))
             using(AndroidJavaObject marshal = fbMarshal.CallStatic<AndroidJavaObject>("getMarshal"))
             {
                 return marshal.Call<int>("pollState");
@@ -287,7 +285,7 @@ public class Facebook
         using(AndroidJavaClass unityClass = new AndroidJavaClass ("com.unity3d.player.UnityPlayer"))
         using(AndroidJavaObject unityActivity = unityClass.GetStatic<AndroidJavaObject>("currentActivity"))
         {
-            AndroidJavaClass fbMarshal = new AndroidJavaClass ("com.brimetra.FBMarshal");
+            using(AndroidJavaClass fbMarshal = new AndroidJavaClass ("com.brimetra.FBMarshal"))
             using(AndroidJavaObject marshal = fbMarshal.CallStatic<AndroidJavaObject>("getMarshal"))
             {
                 return marshal.Call<string>("getResults");
@@ -302,7 +300,7 @@ public class Facebook
         using(AndroidJavaClass unityClass = new AndroidJavaClass ("com.unity3d.player.UnityPlayer"))
         using(AndroidJavaObject unityActivity = unityClass.GetStatic<AndroidJavaObject>("currentActivity"))
         {
-            AndroidJavaClass fbMarshal = new AndroidJavaClass ("com.brimetra.FBMarshal");
+            using(AndroidJavaClass fbMarshal = new AndroidJavaClass ("com.brimetra.FBMarshal"))
             using(AndroidJavaObject marshal = fbMarshal.CallStatic<AndroidJavaObject>("getMarshal"))
             {
                 marshal.Call("checkLike", new object[] { a_appId });
@@ -320,15 +318,15 @@ public class Facebook
         using(AndroidJavaClass unityClass = new AndroidJavaClass ("com.unity3d.player.UnityPlayer"))
         using(AndroidJavaObject unityActivity = unityClass.GetStatic<AndroidJavaObject>("currentActivity"))
         {
-            AndroidJavaClass fbMarshal = new AndroidJavaClass ("com.brimetra.FBMarshal");
+            using(AndroidJavaClass fbMarshal = new AndroidJavaClass ("com.brimetra.FBMarshal"))
             using(AndroidJavaObject marshal = fbMarshal.CallStatic<AndroidJavaObject>("getMarshal"))
             {
                 marshal.Call("getLikes");
             }
         }
-        // This always returns false, so GetLikes never starts a monitor and never invokes its
-        // callback.
-        return false;
+        // The result of getLikes is ignored, so GetLikes starts a monitor whenever the thread is
+        // attached.
+        return true;
     }
 
     IEnumerator Process()

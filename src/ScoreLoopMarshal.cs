@@ -65,8 +65,7 @@ public class ScoreLoopMarshal : MonoBehaviour {
 	
 	void UserController_UserLoaded(object sender, RequestControllerEventArgs<IUserController> e)
 	{
-		// ready is set false even after a successful load, and nothing shown sets it true.
-		ready = false;
+		ready = true;
 		Debug.Log("Scoreloop user loaded! -->" + e.Controller.User.Login);
 		// The login name is saved to settings on every successful load, replacing any stored name.
 		GameSettings.instance.username = e.Controller.User.Login;

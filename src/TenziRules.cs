@@ -49,7 +49,7 @@ public class TenziRules : RuleSet
 
 		a_gameplayState.publicTimer.text = string.Format("{0:0.000}",currentTime);
 		
-		if (a_diceSet.savedDice.Count < 10)
+		if (a_diceSet.savedDice.Count < 10 || a_diceSet.savedDice[0] == null)
 		{
 			a_gameplayState.OnHideTenzi();
 			return false;

@@ -56,7 +56,7 @@ public class TimedTenziRules : RuleSet
 				return true;
 			}
 			
-			if (a_diceSet.savedDice.Count < 10)
+			if (a_diceSet.savedDice.Count < 10 || a_diceSet.savedDice[0] == null)
 			{
 				a_gameplayState.OnHideTenzi();
 				return false;

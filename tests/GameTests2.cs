@@ -291,6 +291,10 @@ public class GameTests2
 		Assert.Contains("Monitor complete --> {\"request\"", log);
 		Assert.DoesNotContain("userId", log);
 		Assert.Equal("state: SelectMode", State(Do(c, "tap Play")));
+		string likes = null;
+		Assert.True(Facebook.GetLikes(r => likes = r));
+		Engine.Run(0.1f);
+		Assert.Contains("\"data\"", likes);
 	}
 
 	[Fact]

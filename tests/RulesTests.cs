@@ -101,6 +101,7 @@ public class RulesTests
 	[InlineData("Tenzi", "4444444444", true)]
 	[InlineData("Tenzi", "4444444445", false)]
 	[InlineData("Tenzi", "444444444", false)]
+	[InlineData("Tenzi", "_444444444", false)]
 	[InlineData("Splitzi", "2222266666", true)]
 	[InlineData("Splitzi", "2222226666", false)]
 	[InlineData("Splitzi", "2222266663", false)]
@@ -114,16 +115,19 @@ public class RulesTests
 	[InlineData("Timed", "3333333333", true)]
 	[InlineData("Timed", "3333333336", false)]
 	[InlineData("Timed", "333333333", false)]
+	[InlineData("Timed", "_333333333", false)]
 	public void G3_G7_CheckRules_WinsExactlyWhenHeldDiceFit(string mode, string held, bool win)
 	{
 		GameplayState play = Round(mode, 10);
 		if (mode == "Addzi")
 			((AddziRules)play.rules).targetScore = 35;
 		int t = play.diceTarget.targetNumber + 1;
-		int[] faces = mode == "Target" ? held.Select(c => c == 'T' ? t : t % 6 + 1).ToArray() : Digits(held);
+		int[] faces = mode == "Target" ? held.Select(c => c == 'T' ? t : t % 6 + 1).ToArray() : Digits(held.TrimStart('_'));
 		Roll(play);
 		Engine.Run(1f);
 		Hold(play, faces);
+		if (held[0] == '_') // a held die that is gone first
+			play.diceSet.savedDice.Insert(0, null);
 		Assert.Equal(win, play.rules.CheckRules(play, play.diceSet));
 		if (mode == "Addzi")
 			Assert.Equal("Current: " + faces.Sum(), play.diceTarget.addziCurrentText.text);
