@@ -21,8 +21,8 @@ public class NAudioController : MonoBehaviour
 	}	
 #region Non-static variables
 	/// <summary>
-	/// Only three slots exist, so SoundStreamType.BgmStream (3) cannot index this array; passing it
-	/// to any channel method throws.
+	/// Only three slots exist, so SoundStreamType.BgmStream (3) cannot index this array; PlayAudio of
+	/// a clip gives it the Bgm channels, and passing it to any other channel method throws.
 	/// </summary>
 	protected AudioSource[][] channels = new AudioSource[3][];
 	protected AudioSource oneShotChannel;
@@ -127,20 +127,20 @@ public class NAudioController : MonoBehaviour
 	/// </summary>
 	public bool StreamLocalTrack(string a_url, NGameController.VoidReturnFunction a_fallback, NGameController.VoidReturnFunction a_complete)
 	{
-		currentRemoteTrack = a_url;
+		currentRemoteTrack = Path.GetFileName(a_url);
 		remoteFallback = a_fallback;
 		if(downloader != null)
 			Destroy(downloader);
 		downloader = this.gameObject.AddComponent("RemoteDownload") as RemoteDownload;
 		string path = NGameController.instance.GetSerializer().CreateRealPath(a_url, true);
-		downloader.DownloadRawAsset(path, null, OnPlayRemoteBgm, null, currentRemoteTrack);
+		downloader.DownloadRawAsset(path, null, OnPlayRemoteBgm, null, a_url);
 		return true;
 	}
 	
 	/// <summary>
 	/// Prefers a cached copy on disk under a_cachedName, or the URL's file name when that is null;
 	/// it downloads from a_url only when a_forceCache is set. Returns false when neither happens,
-	/// and downloadComplete then stays false.
+	/// and downloadComplete is then set back to true.
 	/// </summary>
 	public bool StreamExternalTrack(string a_url, string a_cachedName, bool a_forceCache, NGameController.VoidReturnFunction a_fallback, NGameController.VoidReturnFunction a_complete)
 	{
@@ -176,6 +176,7 @@ public class NAudioController : MonoBehaviour
 			}
 		}
 		
+		downloadComplete=true;
 		return false;
 	}
 	
@@ -192,7 +193,7 @@ public class NAudioController : MonoBehaviour
 			if(channels[(int)SoundStreamType.Bgm][0].isPlaying)
 				channels[(int)SoundStreamType.Bgm][0].Stop();
 			channels[(int)SoundStreamType.Bgm][0].clip=null;
-			if(downloader.bundle!=null)
+			if(downloader != null && downloader.bundle!=null)
 				NGameController.instance.AddExpiredBundle(downloader.bundle);
 			Destroy(downloader);
 		}
@@ -593,12 +594,12 @@ public class NAudioController : MonoBehaviour
 	{
 		if(!soundEnabled) return -1;
 		
-		AudioSource[] myChannels = (AudioSource[])channels[(int)a_type];
+		AudioSource[] myChannels = (AudioSource[])channels[a_type == SoundStreamType.BgmStream ? (int)SoundStreamType.Bgm : (int)a_type];
 		
 		int numChannels = myChannels.Length;
 		if(numChannels == 0) return -1;
 
-		int idxVal = (int)a_type;
+		int idxVal = a_type == SoundStreamType.BgmStream ? (int)SoundStreamType.Bgm : (int)a_type;
 		if(currentIdxs[idxVal] >= myChannels.Length || currentIdxs[idxVal] == -1)
 		{
 			currentIdxs[idxVal] = 0;

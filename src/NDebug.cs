@@ -22,7 +22,7 @@ public class NDebug
 	
 	public static void LogWarning(string a_log) {
 #if DEBUG
-		Debug.Log(a_log);
+		Debug.LogWarning(a_log);
 #endif
 	}
 	
@@ -34,7 +34,7 @@ public class NDebug
 	
 	public static void LogError(string a_log) {
 #if DEBUG
-		Debug.Log(a_log);
+		Debug.LogError(a_log);
 #endif
 	}
 }

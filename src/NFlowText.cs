@@ -30,11 +30,11 @@ public class NFlowText : MonoBehaviour
 	
 	public void SetText(string a_text)
 	{
+		// EndFlow runs before the new text is set, so it never shows the whole new string, and
+		// before StartFlow because StartFlow does nothing while a flow is running.
+		EndFlow();
 		textMesh.text = string.Empty;
 		finalString = a_text;
-		
-		// EndFlow runs before StartFlow because StartFlow does nothing while a flow is running.
-		EndFlow();
 		StartFlow();
 	}
 	

@@ -153,6 +153,9 @@ public class NLocaleController
       {
       	WWW www = new WWW(a_assetURL);
       	Debug.Log("Loading bundle from url " + a_assetURL);
+      	while(!www.isDone) {}
+      	if(www.error != null && www.error.Length > 0)
+      		throw new Exception(www.error);
 		AssetBundle bundle = www.assetBundle;
         NGameController.instance.AddExpiredBundle(bundle);
         return bundle.mainAsset;
@@ -169,7 +172,7 @@ public class NLocaleController
 
 	private IEnumerator _LoadFromWWW(string a_assetURL,int a_version,NGameController.ObjectReturnFunction a_fn)
 	{			
-		WWW www = WWW.LoadFromCacheOrDownload(a_assetURL, 1);
+		WWW www = WWW.LoadFromCacheOrDownload(a_assetURL, a_version);
 		yield return 0;
 		while(!www.isDone)
 			yield return 0;
@@ -277,6 +280,7 @@ public class NLocaleController
 					a_fn(null);				
       
 		    }
+		    www.Dispose();
 		}
 	  }
 		// Set on every path, including errors, so callers check error to tell success from

@@ -138,11 +138,11 @@ public class NText : MonoBehaviour
 	
 	public void SetFlowingText(string a_text)
 	{
-		// The text is cleared before the flow is stopped so that EndFlow does not show the full
-		// new string at once.
+		// The flow is stopped before the text is cleared and replaced so that EndFlow does not
+		// show the full new string at once.
+		EndFlow();
 		Text = string.Empty;
 		finalString = a_text;
-		EndFlow();
 		StartFlow();
 	}
 	

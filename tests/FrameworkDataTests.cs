@@ -121,6 +121,8 @@ public class FrameworkDataTests
 		string tune = "tune" + Guid.NewGuid().ToString("N");
 		string source = Path.Combine(Dir, tune + ".wav");
 		File.WriteAllBytes(source, Wav(32000));
+		Assert.Null(Music("file://" + source, false, false, "clip"));
+		Ac.ClearRemoteTrack();
 		Assert.Equal(tune, Music("file://" + source, false, true, "clip"));
 		Assert.True(File.Exists(Gc.GetSerializer().CreateRealPathNP(tune + ".wav", false)));
 		File.Delete(source);
@@ -192,6 +194,7 @@ public class FrameworkDataTests
 		Assert.Equal(new[] { "Coins", "Dice", "Play now", "Shop" }, table.Values.Cast<string>().OrderBy(v => v));
 
 		Assert.Same(menu, loc.LoadDynamicAsset("/f6menu", 1));
+		Assert.Null(loc.LoadDynamicAsset("file://" + Dir + "/none.txt", 1));
 		string file = Path.Combine(Dir, "level" + Guid.NewGuid().ToString("N") + ".txt");
 		File.WriteAllText(file, "LEVEL");
 		MessageProbe host = Add<MessageProbe>(Obj("Host"));
