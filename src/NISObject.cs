@@ -24,6 +24,7 @@ public class NISObject : MonoBehaviour {
 	
 	// if an object is docked, we combine both lists into one
 	private List<NISAction> mergedList;
+	private NISObject mergedDock;
 	/*
 	 Default action to initally call, when the object is clicked on
 	 */
@@ -168,10 +169,11 @@ public class NISObject : MonoBehaviour {
 			return actions;
 		}
 		
-		// The merged list is built once and cached. It is not rebuilt if docked later changes to
-		// another object, or if either actions array is changed afterwards.
-		if(mergedList == null) {
+		// The merged list is built once for each docked object and cached. It is not rebuilt if
+		// either actions array is changed afterwards.
+		if(mergedList == null || mergedDock != docked) {
 			mergedList = new List<NISAction>(actions);
+			mergedDock = docked;
 			
 			// Each docked action's source is rewritten to point at the docked object, so the
 			// action runs against its real owner rather than this host.

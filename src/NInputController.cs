@@ -226,7 +226,7 @@ public class NInputController : MonoBehaviour {
 					} else if(touch.phase == TouchPhase.Moved) 
 					{
 						// Determine left hand or right hand control
-						TouchInfo tInfo = ((touch.fingerId == leftTouch.fingerDown) ? leftTouch : rightTouch);
+						TouchInfo tInfo = ((touch.fingerId == leftTouch.fingerDown) ? leftTouch : (touch.fingerId == rightTouch2.fingerDown) ? rightTouch2 : rightTouch);
 						tInfo.fingerDownPosition = touch.position;					
 						tInfo.gesture = GestureType.MovingGesture;	
 						tInfo.fingerDownFrame = Time.frameCount;
@@ -234,7 +234,7 @@ public class NInputController : MonoBehaviour {
 					{
 						
 						// Determine left hand or right hand control
-						TouchInfo tInfo = ((touch.fingerId == leftTouch.fingerDown) ? leftTouch : rightTouch);
+						TouchInfo tInfo = ((touch.fingerId == leftTouch.fingerDown) ? leftTouch : (touch.fingerId == rightTouch2.fingerDown) ? rightTouch2 : rightTouch);
 						tInfo.fingerDownFrame = Time.frameCount;
 						// for one frame we need to set it to hold...
 						if(Time.time - tInfo.firstTouchTime > tapTimeLimit)
@@ -242,7 +242,7 @@ public class NInputController : MonoBehaviour {
 							tInfo.gesture = GestureType.HoldGesture;			
 						}
 					} else {				
-						TouchInfo tInfo = ((touch.fingerId == leftTouch.fingerDown) ? leftTouch : rightTouch);
+						TouchInfo tInfo = ((touch.fingerId == leftTouch.fingerDown) ? leftTouch : (touch.fingerId == rightTouch2.fingerDown) ? rightTouch2 : rightTouch);
 						
 						tInfo.fingerDown = -1;					
 						tInfo.fingerDownFrame = Time.frameCount;

@@ -141,11 +141,13 @@ public class NIsometricScene : NBaseScene {
 	 * Initializes a grid for all interactions and shows it, de-hards the others
 	 **/
 	public NISGrid EnableGrid(string a_grid) {
-		// An empty name leaves the current grid unchanged.
+		// An empty or unknown name leaves the current grid unchanged.
 		if(a_grid == null || a_grid.Length == 0)
 			return currentGrid;
 		
 		NISGrid newGrid = GetGrid(a_grid);
+		if(newGrid == null)
+			return currentGrid;
         // Asking for the grid already shown skips the hide, show and reload steps.
         if (newGrid != null && newGrid != currentGrid) {
             /* if the current grid isn't emoty */
@@ -158,7 +160,6 @@ public class NIsometricScene : NBaseScene {
             currentGrid = newGrid;
         }
 		// Runs even if the grid was already current, so the root group is added again each time.
-		// newGrid must not be null here.
 		UnityEngine.Debug.Log("Adding root group from " + newGrid);
 		newGrid.AddObject(newGrid.rootGroup);
 		newGrid.rootGroupEnabled = true;
@@ -232,8 +233,8 @@ public class NIsometricScene : NBaseScene {
 				trackingSourcePosition = trackingObject.position;
 			}
 
-			// currentGrid must not be null whenever tracking is active.
-			if(!currentGrid.enforceCameraLimits) {
+			// With no grid shown, the camera is not limited.
+			if(currentGrid == null || !currentGrid.enforceCameraLimits) {
 				// Using Time.deltaTime as the blend factor covers a fraction of the remaining
 				// distance each frame, so the camera slows as it nears the goal.
 				sceneCamera.transform.position = Vector3.Lerp(sceneCamera.transform.position,

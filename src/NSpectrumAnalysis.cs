@@ -96,6 +96,8 @@ public class NSpectrumAnalysis : NGameLoopObject
 				sum += sample;
 
 			}
+			else
+				sum += (int)bandRanges[i];
 		}
 		
 		// At this point we need to ascertain if we need to

@@ -236,6 +236,10 @@ public class SpritePulse : NGameLoopObject
 							//If we can disable the sprite whe nwe are done, do so now
 							if ( disableOnComplete && linkedRenderer  )
 								linkedRenderer.enabled = false;
+							
+							//Call the complete function:
+							if ( onCompleteScript != null && onCompleteMethodName.Length > 0 )
+								onCompleteScript.SendMessage(onCompleteMethodName, SendMessageOptions.DontRequireReceiver);
 						}
 					}
 				}

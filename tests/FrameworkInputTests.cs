@@ -74,6 +74,12 @@ public class FrameworkInputTests
 		Engine.Step();
 		Assert.Equal(G.MultiRightTapGesture, ic.GetRightTouch().gesture);
 		Assert.Equal(G.MultiRightTapGesture, ic.GetRightTouch2().gesture);
+		foreach (TouchPhase p in new[] { TouchPhase.Moved, TouchPhase.Ended })
+		{
+			Input.SetTouches(new[] { T(2, 300, p) });
+			Engine.Step();
+		}
+		Assert.Equal(G.SwipeGesture, ic.GetRightTouch2().gesture);
 
 		Camera cam = new GameObject("Cam").AddComponent<Camera>();
 		NCoreTouchPanel core = Add<NCoreTouchPanel>("Pad", null, new Vector3(0, 0, 10));
@@ -181,6 +187,7 @@ public class FrameworkInputTests
 			Assert.False(list.isActive);
 
 			scene.EnableGrid("B");
+			Assert.Same(b, scene.EnableGrid("C"));
 			Assert.False(lamp.gameObject.active);
 			Assert.True(other.gameObject.active);
 			Assert.Same(b.transform, camObj.transform.parent);
@@ -198,6 +205,13 @@ public class FrameworkInputTests
 			target.position = new Vector3(100, 0, 5);
 			Engine.Run(3f);
 			Assert.Equal(9f, camObj.transform.localPosition.x, 3);
+
+			other.actions = new NISAction[] { other.gameObject.AddComponent<Mark>() };
+			part.actions = new NISAction[0];
+			lamp.docked = other;
+			Assert.Same(other, lamp.FetchActions()[1].source);
+			lamp.docked = part;
+			Assert.Single(lamp.FetchActions());
 		}
 		finally { scene.Eject(); scene.ExitComplete(); }
 	}

@@ -61,6 +61,13 @@ public class FrameworkServicesTests
 		Assert.Equal(0.8f, viz.transform.GetChild(1).localScale.y, 3);
 		Assert.False(viz.bandPrefab.gameObject.active);
 		sa.Eject();
+		NSpectrumAnalysis ex = Add<NSpectrumAnalysis>("Explicit");
+		ex.channelCount = 8;
+		ex.isPercentage = false;
+		ex.bandRanges = new float[] { 2, 3 };
+		Engine.Step();
+		ex.Eject();
+		Assert.Equal(new float[] { 2, 6 }, ex.bandRanges);
 	}
 
 	[Fact]
@@ -76,6 +83,12 @@ public class FrameworkServicesTests
 		pulse.pulseDownExit = true;
 		pulse.onCompleteScript = rec.gameObject;
 		pulse.onCompleteMethodName = "Done";
+		Receiver rec2 = Add<Receiver>("Receiver2");
+		SpritePulse rise = Add<PackedSprite>("Rise").gameObject.AddComponent<SpritePulse>();
+		rise.startOnInit = true;
+		rise.pulseCount = 2; // ends on the rising half
+		rise.onCompleteScript = rec2.gameObject;
+		rise.onCompleteMethodName = "Done";
 		MeshRenderer wheel = Add<MeshRenderer>("Wheel");
 		wheel.sharedMaterial = shared;
 		UVRotator rot = wheel.gameObject.AddComponent<UVRotator>();
@@ -92,6 +105,7 @@ public class FrameworkServicesTests
 		Assert.Equal(2000, shared.renderQueue);
 		Engine.Run(1.5f);
 		Assert.Equal(1, rec.calls);
+		Assert.Equal(1, rec2.calls);
 		Assert.True(sprite.color.a <= 0f);
 		rot.StopRotator();
 		Vector2 stopped = wheel.material.GetTextureOffset("_MainTex");
