@@ -136,8 +136,8 @@ public class NSerialization{
 
 	public bool OpenRead(string a_pathToFile, bool a_memoryResident)
 	{
-		// Only the direct-access path opens anything; with a_memoryResident true nothing fills
-		// readData, so the call returns false unless readData was already set.
+		// The direct-access path opens a reader on the file; with a_memoryResident true the whole
+		// file is read into readData.
 		debugLog = string.Empty;
 		//cant open another stream if one already exists
 		if(binaryReader != null)
@@ -159,6 +159,8 @@ public class NSerialization{
 					currentFileStream = File.OpenRead(a_pathToFile);
 					binaryReader = new BinaryReader(currentFileStream);
 				}
+				else
+					readData = File.ReadAllBytes(a_pathToFile);
 			
 		}catch(Exception){}
 
@@ -174,9 +176,8 @@ public class NSerialization{
 		
 		try
 		{
-			// File.OpenWrite does not truncate, so writing fewer bytes than an existing file holds
-			// leaves its old tail after the new data.
-			currentFileStream = File.OpenWrite(a_pathToFile);
+			// File.Create truncates an existing file, so none of its old bytes stay after the new data.
+			currentFileStream = File.Create(a_pathToFile);
 			
 			if(!isMemoryResident){
 				debugLog = "Creating DIRECT ACCESS context";
@@ -345,7 +346,7 @@ public class NSerialization{
 			}
 			else
 			{
-				o  =  BitConverter.ToInt64(readData, readIndex);
+				o  =  BitConverter.ToUInt64(readData, readIndex);
 				readIndex +=  SizeofUlong;
 			}
 			
@@ -390,13 +391,10 @@ public class NSerialization{
 			}
 			else
 			{
-				// This path expects a 4-byte length then that many bytes, a different layout from
-				// the length-prefixed string BinaryWriter.Write(string) produces.
-				int length = BitConverter.ToInt32(readData, readIndex);
-				readIndex += SizeofInt;
-				
-				o = BitConverter.ToString(readData, readIndex, length);
-				readIndex += length;
+				// The same length-prefixed string that BinaryWriter.Write(string) produces.
+				BinaryReader stringReader = new BinaryReader(new MemoryStream(readData, readIndex, readData.Length - readIndex));
+				o = stringReader.ReadString();
+				readIndex += (int)stringReader.BaseStream.Position;
 			}
 			
 			break;
@@ -548,20 +546,11 @@ public class NSerialization{
 
 		case TypeMapEnum.NativeArrayType:
 			
-			if(!isMemoryResident)
 			{
-				// readData is reused as a 4-byte scratch buffer here, replacing any
-				// memory-resident data it held.
-				readData = new byte[SizeofInt];
-				
-				readIndex += binaryReader.Read(readData, 0, SizeofInt);
-				
-				TypeMapEnum t = (TypeMapEnum)BitConverter.ToInt32(readData, 0);
+				TypeMapEnum t = (TypeMapEnum)(int)Deserialize(TypeMapEnum.IntType);
 				// Array layout: element marker, element count, then each element without its own
 				// marker, matching Serialize with a_markers false.
-				readIndex += binaryReader.Read(readData, 0, SizeofInt);
-				
-				int arrayLength = BitConverter.ToInt32(readData, 0);
+				int arrayLength = (int)Deserialize(TypeMapEnum.IntType);
 				
 				ArrayList tmpList = new ArrayList(arrayLength);
 				
@@ -570,8 +559,8 @@ public class NSerialization{
 				}
 				
 				// Arrays of custom objects come back as object[], since the mapped type for that
-				// marker is the abstract NSerializable.
-				if(t != TypeMapEnum.CustomSerializableType)
+				// marker is the base NSerializable, and so do arrays of arrays and of unmapped types.
+				if(t != TypeMapEnum.CustomSerializableType && typeMap.Contains(t))
 					o =	tmpList.ToArray((Type)typeMap[t]);
 				else
 				{
@@ -684,7 +673,7 @@ public class NSerialization{
 				//	if the subarray is also an array, the parser will attempt to steer into this function again
 				//
 				if( arrayType.IsArray )
-				  outputType = TypeMapEnum.NativeArrayType;
+				  elementOutputType = TypeMapEnum.NativeArrayType;
 				
 				//
 				//	NOTE: we'll let the programmer control gracefully what happens in the else statement internally
@@ -697,8 +686,8 @@ public class NSerialization{
 					elementOutputType = TypeMapEnum.CustomSerializableType;
 					binaryWriter.Write((int)elementOutputType);
 					binaryWriter.Write(arrayLength);
-					// Each element writes only its own data, with no type name, so the reader must
-					// already know the concrete type.
+					// Each element's NSerializable.Serialize writes its marked type name before its
+					// own data, which the reader resolves per element.
 					foreach(NSerializable p in (a_object as NSerializable[]))
 					   p.Serialize(this);
 					return true; //that's it for now we're done			

@@ -138,6 +138,7 @@ public class FrameworkDataTests
 		NSerialization w = files.DetatchSerializer();
 		w.Serialize(7);
 		w.Serialize(new[] { "a", "b" });
+		w.Serialize(new[] { true, false });
 		w.Serialize(new[] { new Score { points = 3, who = "ann" }, new Score { points = 9, who = "bo" } });
 		w.CloseStream(true);
 
@@ -146,8 +147,14 @@ public class FrameworkDataTests
 		NSerialization r = files.DetatchSerializer();
 		Assert.Equal(7, r.Deserialize());
 		Assert.Equal(new[] { "a", "b" }, r.Deserialize());
+		Assert.Equal(2, ((Array)r.Deserialize()).Length);
 		Assert.Equal("[Score:3ann,Score:9bo]", N(r.Deserialize()));
 		r.CloseStream(false);
+		Assert.True(files.OpenWriteStream("f5.sav", true));
+		w = files.DetatchSerializer();
+		w.Serialize(7);
+		w.CloseStream(true);
+		Assert.Equal(8, new FileInfo(files.CreateRealPathNP("f5.sav", false)).Length);
 	}
 
 	[Fact]
@@ -156,7 +163,7 @@ public class FrameworkDataTests
 		object[] values = { 5, (short)-2, 1L << 40, ulong.MaxValue, 1.5f, 2.25, "héllo", new Vector2(1, 2),
 			new Vector3(1, 2, 3), new Vector4(1, 2, 3, 4), new Quaternion(0, 0, 0.6f, 0.8f), new Color(1, 0.5f, 0, 1),
 			new[] { 1, 2, 3 }, new[] { 0.5, 1.5 }, new[] { "x", "" }, new[] { Vector3.one, Vector3.up },
-			new[] { new Score { points = 1, who = "a" } }, new Score { points = 2, who = "b" } };
+			new[] { new Score { points = 1, who = "a" } }, new Score { points = 2, who = "b" }, new[] { new[] { 1 }, new int[0] } };
 		string want = "", got = "";
 		foreach (bool memoryResident in new[] { false, true })
 		{
@@ -168,6 +175,10 @@ public class FrameworkDataTests
 			NSerialization r = new NSerialization();
 			Assert.True(r.OpenRead(path, false));
 			Assert.False(r.OpenRead(path, false));
+			want += string.Join("|", values.Select(N)) + "\n";
+			got += string.Join("|", values.Select(v => N(r.Deserialize()))) + "\n";
+			r.CloseStream(false);
+			Assert.True(r.OpenRead(path, true));
 			want += string.Join("|", values.Select(N)) + "\n";
 			got += string.Join("|", values.Select(v => N(r.Deserialize()))) + "\n";
 			r.CloseStream(false);
