@@ -24,10 +24,11 @@ public class NBaseState : MonoBehaviour
 	
 	/// <summary>
 	/// Sets exitState to a nonzero value so AnimateOut is refused until OnEnterComplete resets it
-	/// to 0; only the first entry animation carries the completion callback.
+	/// to 0; only the first entry animation carries the completion callback. With no callback or
+	/// no entry animation, exitState stays 0.
 	/// </summary>
 	protected void AnimateIn(string a_enterCompleteName) {
-		exitState = 10;
+		exitState = (a_enterCompleteName != null && animateIn.Length > 0) ? 10 : 0;
 		if (animateIn.Length > 0) {
 			if (a_enterCompleteName != null) {
 				animateIn[0].onCompleteMethodName = a_enterCompleteName;

@@ -76,12 +76,14 @@ public class NDialog : MonoBehaviour
 		
 		avatarSet.active = false;
 		
-		// Every enter transition calls OnEnterComplete, so the dialog controller's BeginDialog
-		// runs once per transition that completes.
+		// Only the first enter transition calls OnEnterComplete, so the dialog controller's
+		// BeginDialog runs once.
 		for (int i = 0; i < enterTransitions.Length; i += 1) {
 			// Set up done update manually
-			enterTransitions[i].onCompleteScript = this;
-			enterTransitions[i].onCompleteMethodName = "OnEnterComplete";
+			if (i == 0) {
+				enterTransitions[i].onCompleteScript = this;
+				enterTransitions[i].onCompleteMethodName = "OnEnterComplete";
+			}
 			
 			enterTransitions[i].StartAnimation();
 		}

@@ -108,7 +108,11 @@ public class NDialogController : MonoBehaviour
 	public bool Next()
 	{
 		// scriptEndLine is inclusive; passing it restores the camera, ends the dialog and clears
-		// state, so Next must not be called again until BeginDialog.
+		// state, so Next does nothing until the next BeginDialog.
+		if(currentDialog == null)
+		{
+			return false;
+		}
 		currentLine++;
 		if(currentLine <= currentDialog.scriptEndLine)
 		{
@@ -121,6 +125,7 @@ public class NDialogController : MonoBehaviour
 			currentDialog.scene.cameraObject.transform.parent= null;
 			currentDialog.scene.cameraObject.transform.position=originalCameraPosition;
 			currentDialog.scene.cameraObject.transform.rotation=originalCameraRotation;
+			Destroy(cameraPully.gameObject);
 			currentDialog.EndDialog();
 			currentDialog=null;
 			currentLine=0;
@@ -139,7 +144,7 @@ public class NDialogController : MonoBehaviour
 		string[] cameraAndAnim = splitString[0].Split('/');
 		string avatar = cameraAndAnim[0];
 		string camera = cameraAndAnim[2];
-		float speed = (float)Convert.ToDouble(cameraAndAnim[3]);
+		float speed = (float)Convert.ToDouble(cameraAndAnim[3], System.Globalization.CultureInfo.InvariantCulture);
 		
 		NDebug.Log("Showing speech line:"+splitString[1]);
 		if(avatar != null && avatar.Length > 0)

@@ -276,7 +276,7 @@ public class NGameController : MonoBehaviour {
 			
 			GameObject res = GameObject.Find("/" + a_resourceNames[x]);
 			if(res != null)
-				loadedResources.Add(a_resourceNames[x], res);
+				loadedResources[a_resourceNames[x]] = res;
 		}		
 
 		yield return 0;			
@@ -462,7 +462,10 @@ public class NGameController : MonoBehaviour {
 		{
 			foreach(DictionaryEntry de in waitList)
 			{
-				gameLoopMembers.Add(de.Key, de.Value );
+				if(!gameLoopMembers.Contains(de.Key))
+				{
+					gameLoopMembers.Add(de.Key, de.Value );
+				}
 			}
 			waitList.Clear();
 		}
@@ -470,7 +473,10 @@ public class NGameController : MonoBehaviour {
 		{
 			foreach(DictionaryEntry de in lateWaitList)
 			{
-				lateGameLoopMembers.Add(de.Key, de.Value );
+				if(!lateGameLoopMembers.Contains(de.Key))
+				{
+					lateGameLoopMembers.Add(de.Key, de.Value );
+				}
 			}
 			lateWaitList.Clear();
 		}
@@ -543,12 +549,15 @@ public class NGameController : MonoBehaviour {
 		switch(a_grade)
 		{
 			case LoopPriority.Early:
+				earlyWaitList.Remove(a_key);
 				earlyWaitListR.Enqueue(a_key);
 			break;
 			case LoopPriority.Normal:
+				waitList.Remove(a_key);
 				waitListR.Enqueue(a_key);
 			break;
 			case LoopPriority.Late:
+				lateWaitList.Remove(a_key);
 				lateWaitListR.Enqueue(a_key);
 			break;
 		}

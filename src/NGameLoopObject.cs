@@ -67,16 +67,22 @@ public class NGameLoopObject : MonoBehaviour
 		}
 	}
 	
+	// A disabled or destroyed object leaves the loop; it stays injected and rejoins when enabled.
 	public virtual void OnDisable()
 	{
-		if(this.enabled) 
+		if(this.isInjected) 
 		{
+			NGameController.instance.RemoveFromGameLoop(this.internalName, loopPriority);
 		}
 	}
 	
 	public virtual void OnEnable()
 	{
-		
+		if(this.isInjected)
+		{
+			NGameController.instance.AddToGameLoop(this.internalName,
+				new NGameController.VoidReturnFunction(this.OnGameLoopUpdate), loopPriority);
+		}
 	}
 	
 	public virtual void OnGameLoopUpdate()

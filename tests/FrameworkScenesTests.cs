@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -73,6 +74,11 @@ public class FrameworkScenesTests
 	public class LeavingState : NBaseState
 	{
 		public bool leave;
+		public override void ActivateState(NBaseScene a_stateMachine)
+		{
+			base.ActivateState(a_stateMachine);
+			AnimateIn("OnEnterComplete");
+		}
 		public override bool RunState()
 		{
 			if (leave) AnimateOut(null);
@@ -110,7 +116,7 @@ public class FrameworkScenesTests
 		LeavingState menu = Add<LeavingState>(Obj("Menu", scene.transform));
 		menu.stateName = "Menu";
 		menu.animateOut = new NSimpleAnimation[] { Move(Obj("Panel", menu.transform), true, Vector3.one, 0.3f) };
-		NBaseState child = Add<NBaseState>(Obj("Child", scene.transform));
+		LeavingState child = Add<LeavingState>(Obj("Child", scene.transform));
 		child.stateName = "Child";
 		scene.states.AddRange(new[] { intro, menu, child });
 
@@ -125,6 +131,8 @@ public class FrameworkScenesTests
 		scene.FindStateByName("Child").ActivateChildState(scene, menu);
 		Assert.True(child.childState && child.Active());
 		Assert.Same(menu, child.parentState);
+		child.leave = true;
+		Assert.True(child.RunState());
 
 		menu.leave = true;
 		Engine.Run(0.2f);
@@ -162,6 +170,26 @@ public class FrameworkScenesTests
 		normal.Inject();
 		Assert.Equal("Early,Normal,Late", tick());
 		Assert.True(Gc.GameLoopContains(normal));
+		normal.gameObject.active = false;
+		Assert.Equal("Early,Late", tick());
+		normal.gameObject.active = true;
+		int n = 0;
+		foreach (NGameController.LoopPriority p in new[] { NGameController.LoopPriority.Normal, NGameController.LoopPriority.Late })
+		{
+			Gc.AddToGameLoop("K", () => n++, p);
+			tick();
+			Gc.AddToGameLoop("K", () => n++, p);
+			Assert.Equal("Early,Normal,Late", tick());
+			Gc.RemoveFromGameLoop("K", p);
+			Gc.AddToGameLoop("J", () => n++, p);
+			Gc.RemoveFromGameLoop("J", p);
+		}
+		n = 0;
+		Assert.Equal("Early,Normal,Late", tick());
+		Assert.Equal(0, n);
+		UnityEngine.Object.Destroy(normal.gameObject);
+		tick();
+		Assert.Equal("Early,Late", tick());
 	}
 
 	[Fact]
@@ -213,6 +241,8 @@ public class FrameworkScenesTests
 	[Fact]
 	public void F9_Dialogs_ShowScriptLinesWithAvatarsAndCameraMoves_AdvancedByTaps()
 	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		Resources.Register("LocalizedAssets/current/text/f9intro",
 			new TextAsset("hero/0/wide/0.3:Welcome to the dice hall, traveller\n/0//0:Bye"));
 		GameObject cam = Obj("Camera");
@@ -235,7 +265,7 @@ public class FrameworkScenesTests
 		dialog.avatarSet = Add<PackedSprite>(Obj("Avatar", box.transform));
 		dialog.avatarSet.textureAnimations = new[] { new TextureAnim { name = "hero" } };
 		dialog.touchPanel = Add<NTouchPanel>(Obj("Touch", box.transform));
-		dialog.enterTransitions = new NSimpleAnimation[] { Move(box, false, new Vector3(0, -5, 0), 0.3f) };
+		dialog.enterTransitions = new NSimpleAnimation[] { Move(box, false, new Vector3(0, -5, 0), 0.3f), Move(speech, false, Vector3.zero, 0.5f) };
 		dialog.exitTransitions = new NSimpleAnimation[] { Move(box, true, new Vector3(0, -5, 0), 0.3f) };
 		TextMesh text = speech.GetComponent<TextMesh>();
 		Action tap = () => { dialog.touchPanel.OnInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP }); Engine.Run(0.1f); };
@@ -257,6 +287,8 @@ public class FrameworkScenesTests
 		Assert.False(box);
 		Assert.Null(cam.transform.parent);
 		Near(new Vector3(0, 0, -10), cam.transform.position);
+		Assert.False(scene.dialogControllers[0].Next());
+		CultureInfo.CurrentCulture = culture;
 	}
 
 	[Fact]

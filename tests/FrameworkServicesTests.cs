@@ -108,6 +108,10 @@ public class FrameworkServicesTests
 		gc.StartCoroutine(gc.LoadResourcesFromLevels(new[] { "F15Props" }, new[] { "Scaffold" }, () => done = true));
 		Engine.Run(0.5f);
 		Assert.True(done);
+		done = false;
+		gc.StartCoroutine(gc.LoadResourcesFromLevels(new[] { "F15Props" }, new[] { "Scaffold" }, () => done = true));
+		Engine.Run(0.5f);
+		Assert.True(done);
 		Assert.Equal("Load Complete", gc.LoadingText);
 		GameObject props = gc.GetResource("F15Props");
 		Assert.NotNull(props);
