@@ -594,12 +594,12 @@ public class NAudioController : MonoBehaviour
 	{
 		if(!soundEnabled) return -1;
 		
-		AudioSource[] myChannels = (AudioSource[])channels[a_type == SoundStreamType.BgmStream ? (int)SoundStreamType.Bgm : (int)a_type];
+		int idxVal = a_type == SoundStreamType.BgmStream ? (int)SoundStreamType.Bgm : (int)a_type;
+		AudioSource[] myChannels = (AudioSource[])channels[idxVal];
 		
 		int numChannels = myChannels.Length;
 		if(numChannels == 0) return -1;
 
-		int idxVal = a_type == SoundStreamType.BgmStream ? (int)SoundStreamType.Bgm : (int)a_type;
 		if(currentIdxs[idxVal] >= myChannels.Length || currentIdxs[idxVal] == -1)
 		{
 			currentIdxs[idxVal] = 0;
